@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members. RegisterManager.notification is declared with this type.
+/// </summary>
+public class Notification
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members, so instances carry no state.
+/// </summary>
+public class Subscription
+{
+
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Vuforia
+{
+    /// <summary>
+    /// This class creates a HideExcessAreaAbstractBehaviour component
+    /// </summary>
+    public class HideExcessAreaBehaviour : HideExcessAreaAbstractBehaviour
+    {
+    }
+}
