@@ -318,4 +318,12 @@ public class CastlevsCastleGame : IGame
 		SetActive(false);
 		GamesManager.Instance.HideScreenText();
 	}
+
+	/// <summary>
+	/// Events moves to the second level itself when the first is won.
+	/// </summary>
+	public override IEnumerator nextLevel(string victoryText = null)
+	{
+		yield break;
+	}
 }

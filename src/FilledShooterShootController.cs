@@ -73,7 +73,7 @@ public class FilledShooterShootController : MonoBehaviour {
         totalMunition = gameData.totalMunition[gameData.currentLevel];
         currentMunition = totalMunition;
         waitedTime = 0;
-        currentGame.bulletBar.Init(totalMunition);
+        currentGame.bulletBar.Init(totalMunition, true);
         // The pool is created once and kept across levels, so a later Init cannot change its size
         // or bullet prefab.
         if (pool == null) pool = new SolsaVo.PoolSystem(500, currentGame.bullet);

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Contract each mini-game implements so the games manager can load, show, start, stop and advance
 /// any of them the same way.
 /// </summary>
-public abstract class IGame {
+public abstract class IGame : UnityEngine.Object {
 
     /// <summary>
     /// Set by LoadGame implementations before they report progress.

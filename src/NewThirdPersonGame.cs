@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using SolsaVo;
 
 /// <summary>
 /// Loads and holds the assets for the carry-objects game and drives its level flow.

@@ -179,4 +179,12 @@ public class SpreadGame : IGame
     {
         spreadManager.stop();
     }
+
+    /// <summary>
+    /// SpreadManager moves to the next level itself when a level ends.
+    /// </summary>
+    public override IEnumerator nextLevel(string victoryText = null)
+    {
+        yield break;
+    }
 }

@@ -1,0 +1,163 @@
+// The start: does the engine's part for Fenlevel's scripts. It sets the app's paths, starts the back
+// end's stand-in on the loopback address that the links settings name, loads the boot scene
+// "Loading" and runs frames, reading commands one a line from a script or standard input.
+//   dotnet run --project host [-- [--data DIR] [--device ID] [--no-server] [script.txt]]
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        string data = Path.Combine(Path.GetTempPath(), "fenlevel-data"), script = null;
+        bool server = true;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--device") SystemInfo.deviceUniqueIdentifier = args[++i];
+            else if (args[i] == "--no-server") server = false;
+            else script = args[i];
+        }
+        string root = FindRoot();
+        var backEnd = Start(root, Path.GetFullPath(data), server);
+        var input = script == null ? Console.In : new StreamReader(script);
+        string line;
+        while ((line = input.ReadLine()) != null && !Application.quitRequested)
+        {
+            line = line.Trim();
+            if (line == "" || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            if (line == "quit") break;
+            try { Run(Split(line)); }
+            catch (Exception e) { Console.WriteLine("command failed: " + e.Message); }
+        }
+        backEnd?.Stop();
+        return 0;
+    }
+
+    /// <summary>Sets the paths, starts the back end's stand-in and loads "Loading"; returns the back end (null without one).</summary>
+    public static Fenlevel.Server.BackEnd Start(string root, string data, bool server)
+    {
+        Engine.AssetsPath = Path.Combine(root, "src", "Assets");
+        Application.persistentDataPath = Path.Combine(data, "app");
+        Application.streamingAssetsPath = Path.Combine(Engine.AssetsPath, "StreamingAssets");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Fenlevel.Server.BackEnd backEnd = null;
+        if (server)
+        {
+            var links = JsonNode.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "links.json")));
+            var url = new Uri(links["links"][0]["dev"].ToString());
+            backEnd = new Fenlevel.Server.BackEnd();
+            Amazon.Lambda.AmazonLambdaClient.ServiceURL = backEnd.Start(Path.Combine(root, "stubs", "Server", "content"), Path.Combine(data, "server", "store.json"), url.Port);
+        }
+        SceneManager.Loaded += s => Console.WriteLine("scene " + s.name);
+        SceneManager.LoadScene("Loading");
+        Engine.Frame();
+        return backEnd;
+    }
+
+    static string FindRoot()
+    {
+        foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                if (Directory.Exists(Path.Combine(dir.FullName, "src", "Assets"))) return dir.FullName;
+        throw new DirectoryNotFoundException("src/Assets not found above the working folder");
+    }
+
+    /// <summary>Words split on spaces; "double quotes" keep a path with spaces together.</summary>
+    static string[] Split(string line)
+    {
+        var words = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < line.Length;)
+        {
+            if (line[i] == ' ') { i++; continue; }
+            int end = line[i] == '"' ? line.IndexOf('"', i + 1) : line.IndexOf(' ', i);
+            if (end < 0) end = line.Length;
+            words.Add(line[i] == '"' ? line.Substring(i + 1, end - i - 1) : line.Substring(i, end - i));
+            i = end + 1;
+        }
+        return words.ToArray();
+    }
+
+    static void Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "click":
+                var button = Require(w[1]).GetComponent<Button>() ?? throw new Exception("no Button at " + w[1]);
+                if (!button.interactable) throw new Exception(w[1] + " is not interactable");
+                button.onClick.Invoke();
+                break;
+            case "type":
+                var field = Require(w[1]).GetComponent<InputField>() ?? throw new Exception("no InputField at " + w[1]);
+                string text = string.Join(" ", w.Skip(2));
+                field.text = text;
+                field.onEndEdit.Invoke(text);
+                break;
+            case "target":
+                if (!Vuforia.TrackerStandIn.Report(w[1], w[2] == "found")) throw new Exception("no target " + w[1]);
+                break;
+            case "tap":
+                Input.Tap(float.Parse(w[1]), float.Parse(w[2]));
+                break;
+            case "key":
+                Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                break;
+            case "touch":
+                var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
+                Require(w[1]).SendMessage("OnTriggerEnter", other);
+                break;
+            case "wait":
+                Engine.Run(float.Parse(w[1]));
+                return;
+            case "show":
+                Show(w[1]);
+                return;
+            default:
+                throw new Exception("unknown command " + w[0]);
+        }
+        Engine.Frame();
+    }
+
+    /// <summary>An object by its path from a root, active or not.</summary>
+    static GameObject Find(string path)
+    {
+        string first = path.Split('/')[0];
+        foreach (var root in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.transform.parent == null && g.name == first))
+        {
+            var t = path == first ? root.transform : root.transform.Find(path.Substring(first.Length + 1));
+            if (t != null) return t.gameObject;
+        }
+        return null;
+    }
+
+    static GameObject Require(string path)
+    {
+        var go = Find(path) ?? throw new Exception("no object " + path);
+        if (!go.activeInHierarchy) throw new Exception(path + " is not active");
+        return go;
+    }
+
+    static void Show(string path)
+    {
+        var go = Find(path);
+        if (go == null) { Console.WriteLine(path + ": missing"); return; }
+        string s = path + ": " + (go.activeInHierarchy ? "active" : "inactive");
+        var text = go.GetComponent<Text>();
+        if (text != null) s += " text=\"" + text.text + "\"";
+        var field = go.GetComponent<InputField>();
+        if (field != null) s += " input=\"" + field.text + "\"";
+        var image = go.GetComponent<Image>();
+        if (image != null) s += " sprite=" + (image.sprite ? image.sprite.name : "none") + " fill=" + image.fillAmount;
+        var slider = go.GetComponent<Slider>();
+        if (slider != null) s += " slider=" + slider.value;
+        Console.WriteLine(s);
+    }
+}

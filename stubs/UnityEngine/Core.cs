@@ -1,0 +1,330 @@
+// Stand-in for Unity's object model (UnityEngine.Object, GameObject, Component, Behaviour,
+// MonoBehaviour): a plain object tree with components and the life cycle that the engine loop
+// (Engine.cs) drives. Not Unity: only what Fenlevel's scripts call.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId;
+        readonly int id = ++nextId;
+        internal bool destroyed;
+        string objectName = "";
+
+        public virtual string name { get { return objectName; } set { objectName = value; } }
+        public int GetInstanceID() { return id; }
+        public override string ToString() { return name; }
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+        public override int GetHashCode() { return id; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position, rotation); }
+        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, null, null, false); }
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Clone(original, parent, null, null, instantiateInWorldSpace); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, position, rotation); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+
+        /// <summary>Destroyed at the end of the frame, as Unity does.</summary>
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            if (t <= 0f) Engine.destroyQueue.Add(obj);
+            else Engine.Schedule(Time.time + t, () => Destroy(obj));
+        }
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+        }
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Engine.AllObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components).OfType<T>().ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject owner;
+        public GameObject gameObject { get { return owner; } }
+        public Transform transform { get { return owner.transform; } }
+        public override string name { get { return owner.name; } set { owner.name = value; } }
+        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public bool CompareTag(string t) { return owner.tag == t; }
+        public T GetComponent<T>() { return owner.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return owner.GetComponent(type); }
+        public Component GetComponent(string type) { return owner.GetComponent(type); }
+        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+        public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool isEnabled = true;
+        public bool enabled
+        {
+            get { return isEnabled; }
+            set
+            {
+                if (isEnabled == value) return;
+                isEnabled = value;
+                if (this is MonoBehaviour mb && owner != null && owner.activeInHierarchy && mb.awoken)
+                    mb.Call(value ? "OnEnable" : "OnDisable");
+            }
+        }
+        public bool isActiveAndEnabled { get { return isEnabled && owner != null && owner.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started;
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            var co = new Coroutine(this, routine);
+            coroutines.Add(co);
+            co.Step();
+            return co;
+        }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+        }
+        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
+        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.Routine == routine).ToList()) c.Stop(); }
+        public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) c.Stop(); }
+        public void Invoke(string methodName, float time) { Engine.Schedule(Time.time + time, () => { if (this) Call(methodName); }); }
+        public static void print(object message) { Debug.Log(message); }
+
+        /// <summary>Calls a message method by name, private ones too, as Unity does.</summary>
+        internal bool Call(string method, object arg = null)
+        {
+            for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (m.Name != method) continue;
+                    var ps = m.GetParameters();
+                    if (ps.Length > 1 || (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg))) continue;
+                    object result;
+                    try { result = m.Invoke(this, ps.Length == 0 ? null : new[] { arg }); }
+                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return true; }
+                    if (result is IEnumerator routine) StartCoroutine(routine);
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool keepOnLoad;
+        bool active = true;
+        readonly Transform tr;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, new Type[0]) { }
+        public GameObject(string name, params Type[] types)
+        {
+            this.name = name;
+            tr = new RectTransform();
+            tr.owner = this;
+            components.Add(tr);
+            Engine.roots.Add(this);
+            foreach (var t in types) AddComponent(t);
+        }
+
+        public Transform transform { get { return tr; } }
+        public GameObject gameObject { get { return this; } }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool activeSelf { get { return active; } }
+        public bool activeInHierarchy { get { return active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
+        public bool CompareTag(string t) { return tag == t; }
+        internal void SetActiveQuiet(bool value) { active = value; }
+
+        public void SetActive(bool value)
+        {
+            if (active == value) return;
+            bool wasActive = activeInHierarchy;
+            active = value;
+            if (wasActive != activeInHierarchy) Engine.ActivationChanged(this, !wasActive);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.owner = this;
+            components.Add(c);
+            if (c is MonoBehaviour mb && activeInHierarchy) Engine.Awaken(mb);
+            return c;
+        }
+
+        public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
+        public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+        public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return tr.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
+                .SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
+        }
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = tr; t != null; t = t.parent)
+            {
+                var c = t.gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default(T);
+        }
+
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (var mb in components.OfType<MonoBehaviour>().ToList())
+                if (!mb.destroyed) mb.Call(methodName, value);
+        }
+        public void BroadcastMessage(string methodName, object value = null)
+        {
+            foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SendMessage(methodName, value);
+        }
+
+        /// <summary>A path "a/b" is looked up from a root object; a plain name anywhere. Active objects only.</summary>
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                string first = path.Split('/')[0];
+                foreach (var root in Engine.roots.ToList())
+                {
+                    if (root.destroyed || root.name != first) continue;
+                    var t = path.Length == first.Length ? root.transform : root.transform.Find(path.Substring(first.Length + 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                return null;
+            }
+            return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+
+    /// <summary>Copies an object tree and its components' fields, pointing references inside the copied tree at the copies.</summary>
+    static class Cloner
+    {
+        public static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldStays = true)
+        {
+            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+            if (src == null) return original;
+            var map = new Dictionary<Object, Object>();
+            var copy = CopyTree(src, map);
+            if (parent != null) copy.transform.SetParent(parent, worldStays);
+            if (position.HasValue) copy.transform.position = position.Value;
+            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+            foreach (var pair in map.ToList())
+                if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
+            copy.name = src.name + "(Clone)";
+            Engine.AwakenTree(copy);
+            return original is Component oc ? map[oc] : copy;
+        }
+
+        static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            go.SetActiveQuiet(src.activeSelf);
+            map[src] = go;
+            map[src.transform] = go.transform;
+            go.transform.localPosition = src.transform.localPosition;
+            go.transform.localRotation = src.transform.localRotation;
+            go.transform.localScale = src.transform.localScale;
+            foreach (var c in src.components.Where(c => !(c is Transform) && !c.destroyed))
+            {
+                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                nc.owner = go;
+                go.components.Add(nc);
+                map[c] = nc;
+            }
+            foreach (Transform child in src.transform)
+            {
+                var cc = CopyTree(child.gameObject, map);
+                cc.transform.SetParent(go.transform, false);
+            }
+            return go;
+        }
+
+        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+        {
+            for (Type t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.Name == "awoken" || f.Name == "started" || f.Name == "coroutines") continue;
+                    object v = f.GetValue(from);
+                    if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
+                    else if (v is IList list && f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+                    {
+                        var arr = (Array)((Array)v).Clone();
+                        for (int i = 0; i < arr.Length; i++)
+                            if (arr.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) arr.SetValue(m, i);
+                        v = arr;
+                    }
+                    else if (v is IList src && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        var copy = (IList)Activator.CreateInstance(v.GetType());
+                        foreach (var e in src) copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
+                        v = copy;
+                    }
+                    else if (v is UnityEngine.Events.UnityEventBase ev) { ev = (UnityEngine.Events.UnityEventBase)ev.Clone(); ev.RemapTargets(map); v = ev; }
+                    else if (v is ICloneable cl && !(v is string) && !(v is Delegate)) v = cl.Clone();
+                    f.SetValue(to, v);
+                }
+        }
+    }
+}
