@@ -1,5 +1,6 @@
 // Stand-in for Fenlevel's back end (its content host and its AWS Lambda functions): a plain HTTP
 // server on 127.0.0.1. Written from the app's callers for Fenlevel, not the maker's code.
+//   GET  /                       "ok": the app's connection check
 //   GET  /<file>                 a file of the content folder (404 if missing)
 //   POST /lambda/<FunctionName>  runs functions[FunctionName] on the request body (the Lambda
 //                                payload); the reply body is the function's JSON result, as the
@@ -94,6 +95,8 @@ namespace Fenlevel.Server
                         body = reader.ReadToEnd();
                     Invoke(path.Substring("lambda/".Length), body, response);
                 }
+                else if (path == "" && method == "GET")
+                    Send(response, 200, "text/plain", "ok");   // the app's connection check
                 else if (method == "GET" || method == "HEAD")
                     SendFile(path, response, method == "HEAD");
                 else

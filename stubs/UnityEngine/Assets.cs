@@ -259,8 +259,19 @@ namespace UnityEngine
             }
         }
 
+        static bool assembliesLoaded;
+
+        /// <summary>A type by full or plain name, from the program's assemblies (loaded on first use, as the player does).</summary>
         public static Type FindType(string name)
         {
+            if (!assembliesLoaded)
+            {
+                assembliesLoaded = true;
+                var loaded = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name).ToList();
+                foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                    if (!loaded.Contains(Path.GetFileNameWithoutExtension(dll)))
+                        try { Assembly.LoadFrom(dll); } catch (BadImageFormatException) { }
+            }
             var types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } });
             return types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name && typeof(Object).IsAssignableFrom(t))
                 ?? throw new FormatException("unknown type " + name);

@@ -155,6 +155,7 @@ namespace UnityEngine
         /// <summary>Drops every object, timer and input: a fresh engine for the next test.</summary>
         public static void Reset()
         {
+            foreach (var root in roots.ToList()) DestroyNow(root);
             roots.Clear(); destroyQueue.Clear(); timers.Clear();
             while (posted.TryDequeue(out _)) { }
             Time.Reset();

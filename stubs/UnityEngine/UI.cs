@@ -212,7 +212,9 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get { return changeEvent; } set { changeEvent = value; } }
         public int characterLimit { get; set; }
         public bool isFocused { get { return false; } }
-        /// Setting a different text sends onValueChanged.
+        /// The Text that shows what was typed (set by the scene).
+        public Text textComponent;
+        /// Setting a different text shows it in textComponent and sends onValueChanged.
         public string text
         {
             get { return value; }
@@ -222,6 +224,7 @@ namespace UnityEngine.UI
                 if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (v == this.value) return;
                 this.value = v;
+                if (textComponent != null) textComponent.text = v;
                 changeEvent.Invoke(v);
             }
         }
