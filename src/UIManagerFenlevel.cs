@@ -211,7 +211,7 @@ public class UIManagerFenlevel
         GameObject loginButton = GameObject.Find("MasterCanvas/UIE - MainMenu/UIE - Settings bar/UIB - log in").gameObject;
         loginButton.SetActive(false);
 
-        GameObject logOutButton = GameObject.Find("MasterCanvas/UIE - MainMenu/UIE - Settings bar/UIB - log out").gameObject;
+        GameObject logOutButton = settingsPanel.transform.Find("UIB - log out").gameObject;
         logOutButton.SetActive(true);
     }
 
