@@ -54,4 +54,18 @@ public class AccountTests : EngineTest
         Assert.NotNull(GameObject.Find("MasterCanvas/UIE - NotRegisteredUser"));
         Assert.False(Persistent.Instance.gameData.session);
     }
+
+    [Fact]
+    public void LogOutTellsTheServerAndBootsAgainSignedOut()
+    {
+        AuthManager.SingUp(new SignUpPUSHData { email = "ben@example.org", password = "pw", language = "en" }, r => { });
+        Engine.Run(0.5f);
+        LogIn("ben@example.org", "pw");
+        GameObject.Find("MasterCanvas/UIE - MainMenu/UIE - Settings bar/UIB - log out").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(4f);
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(Persistent.Instance.gameData.session);
+        Assert.NotNull(GameObject.Find("MasterCanvas/UIE - SecurityCode"));
+        Assert.DoesNotContain(SystemInfo.deviceUniqueIdentifier, backEnd.Store.Root["accounts"]["ben@example.org"]["loginList"].ToJsonString());
+    }
 }
