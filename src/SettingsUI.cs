@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using fenlevel.aws.registro.data;
 
 /// <summary>
-/// The menu's settings bar: the account it shows, and the log-out it starts. serverOK is the last
-/// server answer's state, which the panel shows when the server failed.
+/// The menu's settings bar: the account it shows, and the log-out, language and privacy updates it
+/// starts. serverOK is the last server answer's state, which the panel shows when the server failed.
 /// </summary>
 public class SettingsUI : MonoBehaviour
 {
@@ -34,5 +34,19 @@ public class SettingsUI : MonoBehaviour
         data.deviceID = SystemInfo.deviceUniqueIdentifier;
         data.deleteAll = false;
         Persistent.registerManager.LogoutServer(data);
+    }
+
+    /// <summary>The profile's language ("cat", "es", "en"): kept, sent to the server and loaded.</summary>
+    public void ChangeLanguage(string language)
+    {
+        Persistent.Instance.gameData.userData.UpdateUserLang(language);
+        Persistent.Instance.gameData.SaveGameSaveData();
+        Persistent.registerManager.UpdateLanguageUserDataServer();
+        StartCoroutine(Persistent.fenlevelLocalizer.LoadLenguage(language));
+    }
+
+    public void AcceptPrivacy()
+    {
+        Persistent.registerManager.UpdatePrivacyPolicyAcceptedServer();
     }
 }

@@ -17,8 +17,26 @@ public class AccountTests : EngineTest
 
     public override void Dispose()
     {
-        backEnd.Stop();
+        backEnd?.Stop();
         base.Dispose();
+    }
+
+    static GameObject Find(string path) { return GameObject.Find("MasterCanvas/" + path); }
+    static void Click(string path) { Find(path).GetComponent<Button>().onClick.Invoke(); Engine.Run(1f); }
+
+    static void SignUp(string email, string password)
+    {
+        var panel = Find("UIE - LoginFlow");
+        panel.transform.Find("content/emailField").GetComponent<InputField>().text = email;
+        panel.transform.Find("content/passwordField").GetComponent<InputField>().text = password;
+        panel.GetComponent<LoginUI>().SignUp();
+        Engine.Run(2f);
+    }
+
+    void Reboot()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+        Engine.Run(4f);
     }
 
     static void LogIn(string email, string password)
@@ -67,5 +85,123 @@ public class AccountTests : EngineTest
         Assert.False(Persistent.Instance.gameData.session);
         Assert.NotNull(GameObject.Find("MasterCanvas/UIE - SecurityCode"));
         Assert.DoesNotContain(SystemInfo.deviceUniqueIdentifier, backEnd.Store.Root["accounts"]["ben@example.org"]["loginList"].ToJsonString());
+    }
+
+    [Fact]
+    public void SignUpRefusesABadEmailThenCreatesTheAccountAndLogsIn()
+    {
+        SignUp("ana-at-example", "pw");
+        Assert.Equal("The email is not valid.", Find("UIE - LoginFlow/content/errorText").GetComponent<Text>().text);
+        Assert.Null(backEnd.Store.Root["accounts"]);
+        SignUp("ana@example.org", "pw");
+        Assert.True(Persistent.Instance.gameData.session);
+        Assert.Equal("ana@example.org", Find("UIE - MainMenu/UIE - Settings bar/accountText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void SigningUpAnExistingEmailLogsInWithTheCredentialsGiven()
+    {
+        SignUp("ana@example.org", "pw");
+        Click("UIE - MainMenu/UIE - Settings bar/UIB - log out");
+        Engine.Run(3f);
+        SignUp("ana@example.org", "pw");
+        Assert.True(Persistent.Instance.gameData.session);
+    }
+
+    [Fact]
+    public void ParentalGateOpensLoginOnlyForAnAdultsBirthYear()
+    {
+        var gate = Find("UIE - SecurityCode/content/securitycode").GetComponent<InputField>();
+        gate.text = "2015";
+        Click("UIE - SecurityCode/content/UIB - ok");
+        Assert.Equal("The security code is incorrect.", Find("UIE - SecurityCode/content/ErrorText").GetComponent<Text>().text);
+        gate.text = "1980";
+        Click("UIE - SecurityCode/content/UIB - ok");
+        Assert.NotNull(Find("UIE - LoginFlow"));
+        Assert.Null(Find("UIE - SecurityCode"));
+    }
+
+    [Fact]
+    public void ResetPasswordRefusesABadEmailHereAndAnUnknownOneAtTheServer()
+    {
+        var field = Find("UIE - ResetPassword/content/EmailFieldResetPassword").GetComponent<InputField>();
+        var error = Find("UIE - ResetPassword").transform.Find("content/ErrorResetPassword");
+        field.text = "ben";
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Assert.Equal("The email is not valid.", error.GetComponent<Text>().text);
+        field.text = "ben@example.org";
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Engine.Run(3f);
+        Assert.Equal("There is no account with this email.", error.GetComponent<Text>().text);
+        AuthManager.SingUp(new SignUpPUSHData { email = "ben@example.org", password = "pw" }, r => { });
+        Engine.Run(0.5f);
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Engine.Run(3f);
+        Assert.NotNull(Find("UIE - ResetPasswordInfo"));
+    }
+
+    [Fact]
+    public void ChildNameIsCutToTenAndAnEmptyOneGivesTheDefault()
+    {
+        var field = Find("UIE - UserNamePanel/Panel/chieldNameField").GetComponent<InputField>();
+        field.text = "Anna-Maria-Josefina";
+        field.onEndEdit.Invoke(field.text);
+        Assert.Equal("Anna-Maria", Persistent.Instance.gameData.childName);
+        Assert.Equal("Anna-Maria", GameSaveData.Load().childName);
+        field.text = "";
+        field.onEndEdit.Invoke(field.text);
+        Assert.Equal("Earthling", Persistent.Instance.gameData.childName);
+    }
+
+    [Fact]
+    public void LanguageAndPrivacyReachTheAccount()
+    {
+        SignUp("ana@example.org", "pw");
+        Click("UIE - MainMenu/UIE - Settings bar/UIB - catalan");
+        Click("UIE - MainMenu/UIE - Settings bar/UIB - privacy");
+        var account = backEnd.Store.Root["accounts"]["ana@example.org"];
+        Assert.Equal("cat", account["language"].ToString());
+        Assert.Equal("true", account["privacy"].ToString());
+        Assert.Equal("terrícola", Persistent.TranslateText("key_defaultChildName"));
+    }
+
+    [Fact]
+    public void ANewDeviceBeyondTheLimitIsStoppedAtTheNextStart()
+    {
+        AuthManager.SingUp(new SignUpPUSHData { email = "ana@example.org", password = "pw" }, r => { });
+        Engine.Run(0.5f);
+        foreach (var device in new[] { "tablet", "phone" })
+            AuthManager.Login(new LoginPUSHData { email = "ana@example.org", password = "pw", deviceID = device }, r => { });
+        Engine.Run(0.5f);
+        LogIn("ana@example.org", "pw");
+        Assert.True(Persistent.Instance.gameData.session);
+        Assert.True(Persistent.Instance.gameData.userData.limitDevicesReached);
+        Reboot();
+        Assert.NotNull(Find("UIE - LimitDevicesReached"));
+        Assert.Null(Find("UIE - MainMenu"));
+    }
+
+    [Fact]
+    public void WithoutInternetTheServerJobsShowTheNoInternetMessage()
+    {
+        backEnd.Stop();
+        backEnd = null;
+        Reboot();
+        Assert.False(Persistent.connected);
+        LogIn("ana@example.org", "pw");
+        Assert.NotNull(Find("UIE - NoInternetMessage"));
+        Assert.Null(Find("UIE - LoginFlow"));
+        Assert.False(Persistent.Instance.gameData.session);
+    }
+
+    [Fact]
+    public void TheLoginPopUpShowsOnlyWithoutASession()
+    {
+        DoozyUI.UIManager.ShowUiElement("MainMenu", "Fenlevel UI");
+        Click("UIE - MainMenu/UIB - login popup");
+        Assert.NotNull(Find("UIE - Login"));
+        SignUp("ana@example.org", "pw");
+        Click("UIE - MainMenu/UIB - login popup");
+        Assert.Null(Find("UIE - Login"));
     }
 }
