@@ -54,7 +54,7 @@ public static class Program
         {
             var links = JsonNode.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "links.json")));
             var url = new Uri(links["links"][0]["dev"].ToString());
-            backEnd = Fenlevel.Server.AccountFunctions.Register(new Fenlevel.Server.BackEnd());
+            backEnd = Fenlevel.Server.MissionFunctions.Register(Fenlevel.Server.AccountFunctions.Register(new Fenlevel.Server.BackEnd()));
             Amazon.Lambda.AmazonLambdaClient.ServiceURL = backEnd.Start(Path.Combine(root, "stubs", "Server", "content"), Path.Combine(data, "server", "store.json"), url.Port);
         }
         SceneManager.Loaded += s => Console.WriteLine("scene " + s.name);

@@ -259,10 +259,10 @@ public class UIManagerFenlevel
     /// </summary>
     public void startDownloading()
     {
-        menuLanguageBtn = GameObject.Find("Canvas/MainMenu/Panel_RITA/LanguageButton").GetComponent<Image>();
+        menuLanguageBtn = GameObject.Find("MasterCanvas/UIE - MainMenu/Panel_RITA/LanguageButton").GetComponent<Image>();
         menuLanguageBtn.GetComponent<Button>().interactable = false;
 
-        settingsBtn = GameObject.Find("Canvas/MainMenu/Panel_RITA/SettingsButtons").gameObject;
+        settingsBtn = GameObject.Find("MasterCanvas/UIE - MainMenu/Panel_RITA/SettingsButtons").gameObject;
         GameObject settingsBtnPressed = settingsBtn.transform.Find("pressed").gameObject;
         GameObject settingsBtnNotPressed = settingsBtn.transform.Find("notPressed").gameObject;
 
@@ -272,7 +272,7 @@ public class UIManagerFenlevel
 
     public void finishDownloading()
     {
-        menuLanguageBtn = GameObject.Find("Canvas/MainMenu/Panel_RITA/LanguageButton").GetComponent<Image>();
+        menuLanguageBtn = GameObject.Find("MasterCanvas/UIE - MainMenu/Panel_RITA/LanguageButton").GetComponent<Image>();
         menuLanguageBtn.GetComponent<Button>().interactable = true;
 
         // Children are taken by index: child 0 must be the pressed state and child 1 the
@@ -358,7 +358,7 @@ public class UIManagerFenlevel
     }
 
     public void ActivatePopUpDownloadMission(){
-        GameObject DownloadBar = GameObject.Find("MasterCanvas/UIE - MissionQRFlow/UIE - MissionToDownload/Panel").gameObject;
+        GameObject DownloadBar = missionQRFlowFather.transform.Find("UIE - MissionToDownload/Panel").gameObject;
         
         missionQRFlowFather.transform.Find("UIB - BackFenlevelQR").GetComponent<Button>().interactable = true;
         DownloadBar.transform.Find("UIB - download").GetComponent<Button>().interactable = true;

@@ -5,49 +5,8 @@ using fenlevel.aws.registro.data;
 using Xunit;
 
 /// <summary>Account jobs from the Menu, through LoginUI, RegisterManager and AuthManager to the back end's stand-in.</summary>
-public class AccountTests : EngineTest
+public class AccountTests : MenuTest
 {
-    Fenlevel.Server.BackEnd backEnd;
-
-    public AccountTests()
-    {
-        backEnd = Program.Start(Root, dataFolder, true);
-        Engine.Run(3f);
-    }
-
-    public override void Dispose()
-    {
-        backEnd?.Stop();
-        base.Dispose();
-    }
-
-    static GameObject Find(string path) { return GameObject.Find("MasterCanvas/" + path); }
-    static void Click(string path) { Find(path).GetComponent<Button>().onClick.Invoke(); Engine.Run(1f); }
-
-    static void SignUp(string email, string password)
-    {
-        var panel = Find("UIE - LoginFlow");
-        panel.transform.Find("content/emailField").GetComponent<InputField>().text = email;
-        panel.transform.Find("content/passwordField").GetComponent<InputField>().text = password;
-        panel.GetComponent<LoginUI>().SignUp();
-        Engine.Run(2f);
-    }
-
-    void Reboot()
-    {
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
-        Engine.Run(4f);
-    }
-
-    static void LogIn(string email, string password)
-    {
-        var panel = GameObject.Find("MasterCanvas/UIE - LoginFlow");
-        panel.transform.Find("content/emailField").GetComponent<InputField>().text = email;
-        panel.transform.Find("content/passwordField").GetComponent<InputField>().text = password;
-        panel.GetComponent<LoginUI>().Login();
-        Engine.Run(1f);
-    }
-
     [Fact]
     public void LogInRefusesAWrongPasswordThenOpensTheMainMenuAndRecordsTheDevice()
     {

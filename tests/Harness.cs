@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,5 +33,52 @@ public abstract class EngineTest : IDisposable
     {
         Engine.Reset();
         if (Directory.Exists(dataFolder)) Directory.Delete(dataFolder, true);
+    }
+}
+
+/// <summary>The app booted by the start, on the Menu, with the back end's stand-in running.</summary>
+public abstract class MenuTest : EngineTest
+{
+    protected Fenlevel.Server.BackEnd backEnd;
+
+    protected MenuTest()
+    {
+        backEnd = Program.Start(Root, dataFolder, true);
+        Engine.Run(3f);
+    }
+
+    public override void Dispose()
+    {
+        backEnd?.Stop();
+        base.Dispose();
+    }
+
+    protected static GameObject Find(string path) { return GameObject.Find("MasterCanvas/" + path); }
+    protected static void Click(string path) { Find(path).GetComponent<Button>().onClick.Invoke(); Engine.Run(1f); }
+
+    static LoginUI Fill(string email, string password)
+    {
+        var panel = Find("UIE - LoginFlow");
+        panel.transform.Find("content/emailField").GetComponent<InputField>().text = email;
+        panel.transform.Find("content/passwordField").GetComponent<InputField>().text = password;
+        return panel.GetComponent<LoginUI>();
+    }
+
+    protected static void SignUp(string email, string password)
+    {
+        Fill(email, password).SignUp();
+        Engine.Run(2f);
+    }
+
+    protected void Reboot()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+        Engine.Run(4f);
+    }
+
+    protected static void LogIn(string email, string password)
+    {
+        Fill(email, password).Login();
+        Engine.Run(1f);
     }
 }
