@@ -1,7 +1,8 @@
 // The start: does the engine's part for Fenlevel's scripts. It sets the app's paths, starts the back
 // end's stand-in on the loopback address that the links settings name, loads the boot scene
 // "Loading" and runs frames, reading commands one a line from a script or standard input.
-//   dotnet run --project host [-- [--data DIR] [--device ID] [--no-server] [script.txt]]
+//   dotnet run --project host [-- [--data DIR] [--device ID] [--no-server] [--scene NAME] [script.txt]]
+// --scene plays that scene instead of the boot scene, as the editor plays an open test scene.
 using System;
 using System.Globalization;
 using System.IO;
@@ -18,15 +19,17 @@ public static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         string data = Path.Combine(Path.GetTempPath(), "fenlevel-data"), script = null;
         bool server = true;
+        string scene = "Loading";
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--device") SystemInfo.deviceUniqueIdentifier = args[++i];
             else if (args[i] == "--no-server") server = false;
+            else if (args[i] == "--scene") scene = args[++i];
             else script = args[i];
         }
         string root = FindRoot();
-        var backEnd = Start(root, Path.GetFullPath(data), server);
+        var backEnd = Start(root, Path.GetFullPath(data), server, scene);
         var input = script == null ? Console.In : new StreamReader(script);
         string line;
         while ((line = input.ReadLine()) != null && !Application.quitRequested)
@@ -42,8 +45,8 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Sets the paths, starts the back end's stand-in and loads "Loading"; returns the back end (null without one).</summary>
-    public static Fenlevel.Server.BackEnd Start(string root, string data, bool server)
+    /// <summary>Sets the paths, starts the back end's stand-in and loads "Loading" (or the scene given); returns the back end (null without one).</summary>
+    public static Fenlevel.Server.BackEnd Start(string root, string data, bool server, string scene = "Loading")
     {
         Engine.AssetsPath = Path.Combine(root, "src", "Assets");
         Application.persistentDataPath = Path.Combine(data, "app");
@@ -58,7 +61,7 @@ public static class Program
             Amazon.Lambda.AmazonLambdaClient.ServiceURL = backEnd.Start(Path.Combine(root, "stubs", "Server", "content"), Path.Combine(data, "server", "store.json"), url.Port);
         }
         SceneManager.Loaded += s => Console.WriteLine("scene " + s.name);
-        SceneManager.LoadScene("Loading");
+        SceneManager.LoadScene(scene);
         Engine.Frame();
         return backEnd;
     }
@@ -156,6 +159,8 @@ public static class Program
         if (field != null) s += " input=\"" + field.text + "\"";
         var image = go.GetComponent<Image>();
         if (image != null) s += " sprite=" + (image.sprite ? image.sprite.name : "none") + " fill=" + image.fillAmount;
+        var button = go.GetComponent<Button>();
+        if (button != null) s += " interactable=" + button.interactable;
         var slider = go.GetComponent<Slider>();
         if (slider != null) s += " slider=" + slider.value;
         Console.WriteLine(s);

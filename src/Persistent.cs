@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,6 +50,9 @@ public class Persistent : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         loadingFenlevel = this;
         dataPath = Application.persistentDataPath;
+        // The back key leads from the other scenes (camera, web, tutorials) back to the menu.
+        Action toMenu = () => SceneManager.LoadScene("Menu");
+        AndroidBackButton.Instance.Init(new Dictionary<int, Action> { { 1, toMenu }, { 3, toMenu }, { 4, toMenu }, { 5, toMenu } });
         StartCoroutine(Boot());
     }
 

@@ -186,8 +186,25 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             components.Add(c);
+            if (c is MonoBehaviour) InitSerializedFields(c);
             if (c is MonoBehaviour mb && activeInHierarchy) Engine.Awaken(mb);
             return c;
+        }
+
+        /// <summary>As Unity's serializer does: null serialized strings, arrays, lists and [Serializable] classes start empty.</summary>
+        static void InitSerializedFields(object target)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(target, Activator.CreateInstance(ft));
+                }
         }
 
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
