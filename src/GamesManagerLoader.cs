@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The AR scene's GamesManager object: it holds what the games and the guide reach through
+/// GamesManager.Instance.ManagerLoader, runs their coroutines, and loads the current mission
+/// (Persistent.Instance.Mission) when the scene starts.
+/// </summary>
+public class GamesManagerLoader : MonoBehaviour
+{
+    public GameObject Fenlevel;
+    public GameObject image;
+    public GameObject ARCamera;
+    public GameObject loadingBar;
+    public GameObject GameMark;
+    public GameObject Canv;
+    public Text screenText;
+
+    void Awake()
+    {
+        new GamesManager(this);
+        Persistent.Instance.gameScene = true;
+    }
+
+    void Start()
+    {
+        StartCoroutine(GamesManager.Instance.LoadMission(Persistent.Instance.Mission));
+    }
+
+    void OnDestroy()
+    {
+        Persistent.Instance.gameScene = false;
+        if (GamesManager.Instance.assetBundle)
+            GamesManager.Instance.assetBundle.Unload(true);
+    }
+}
