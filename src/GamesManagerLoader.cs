@@ -4,7 +4,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The AR scene's GamesManager object: it holds what the games and the guide reach through
 /// GamesManager.Instance.ManagerLoader, runs their coroutines, and loads the current mission
-/// (Persistent.Instance.Mission) when the scene starts.
+/// (Persistent.Instance.Mission) when the scene starts. The loading starts in Awake, so the guide's
+/// interactions are read before any Start (BenvingudaTut's) reads them.
 /// </summary>
 public class GamesManagerLoader : MonoBehaviour
 {
@@ -20,10 +21,6 @@ public class GamesManagerLoader : MonoBehaviour
     {
         new GamesManager(this);
         Persistent.Instance.gameScene = true;
-    }
-
-    void Start()
-    {
         StartCoroutine(GamesManager.Instance.LoadMission(Persistent.Instance.Mission));
     }
 

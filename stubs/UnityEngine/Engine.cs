@@ -317,8 +317,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return frameTouches[index]; }
         public static bool anyKeyDown { get { return keys.Count > 0 || buttons.Count > 0; } }
 
-        /// <summary>Stand-in entry: the key is down during the next frame.</summary>
-        public static void Press(KeyCode key) { keys.Add(key); }
+        /// <summary>Stand-in entry: the key is down during the next frame; Mouse0..Mouse6 are the mouse buttons, as in Unity.</summary>
+        public static void Press(KeyCode key) { keys.Add(key); if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6) buttons.Add(key - KeyCode.Mouse0); }
         /// <summary>Stand-in entry: a click and a touch at this screen point during the next frame.</summary>
         public static void Tap(float x, float y)
         {
