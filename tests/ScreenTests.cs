@@ -17,7 +17,7 @@ public class ScreenTests : MenuTest
     }
 
     [Fact]
-    public void TutorialPagesForwardAndBackAndEnds()
+    public void TutorialPagesForwardAndBackAndEndsIntoTheCamera()
     {
         SignUp("ana@example.org", "pw");   // a free edition
         Press("MasterCanvas/UIE - MainMenu/UIB - tutorial");
@@ -29,13 +29,8 @@ public class ScreenTests : MenuTest
         Press("Canvas/Previous");
         Assert.Equal("pantalla1", Sprite("Canvas/Page"));
         Assert.Null(GameObject.Find("Canvas/Previous"));
-        int ended = 0;
-        EventServer.VoidEvent onEnd = () => ended++;
-        EventServer.EndTutorialEvent += onEnd;
         for (int page = 0; page < 5; page++) Press("Canvas/Next");
-        EventServer.EndTutorialEvent -= onEnd;
-        Assert.Equal(1, ended);
-        Assert.NotNull(GameObject.Find("Canvas/LoadingImage"));
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
     }
 
     [Fact]
