@@ -10,21 +10,8 @@ using Xunit;
 /// guide (BenvingudaTut), which starts the game; its levels, loss and end come back to the guide.
 /// The mission's files are placed by hand, as the download would leave them.
 /// </summary>
-public class ARGameTests : EngineTest
+public class ARGameTests : MenuTest
 {
-    Fenlevel.Server.BackEnd backEnd;
-
-    public ARGameTests()
-    {
-        backEnd = Program.Start(Root, dataFolder, true);
-        Engine.Run(3f);
-    }
-
-    public override void Dispose()
-    {
-        backEnd.Stop();
-        base.Dispose();
-    }
 
     static void Enter(string id, bool placeFiles = true)
     {
@@ -39,7 +26,7 @@ public class ARGameTests : EngineTest
 
     static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
 
-    static void Click(string path)
+    static void Press(string path)
     {
         GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
         Engine.Run(1f);
@@ -61,7 +48,7 @@ public class ARGameTests : EngineTest
         Assert.Equal(2, Persistent.Instance.InteractionsTut.Count);
         FindTargetAndListen();
         Assert.Equal("Press W to win each level, or L to give up.", GuideText);
-        Click("Canvas/Image/Buttons/ButtonGo(Clone)");
+        Press("Canvas/Image/Buttons/ButtonGo(Clone)");
         Assert.True(GamesManager.Instance.playing);
         for (int level = 1; level <= 3; level++)
         {
@@ -101,7 +88,7 @@ public class ARGameTests : EngineTest
     {
         Enter("EMPTYEXAMPLE");
         FindTargetAndListen();
-        Click("Canvas/Image/Buttons/ButtonGo(Clone)");
+        Press("Canvas/Image/Buttons/ButtonGo(Clone)");
         var game = GamesManager.Instance.GetCurrentGame<EmptyExampleGame>();
         TrackerStandIn.Report("target_game", false);
         Engine.Run(0.5f);
