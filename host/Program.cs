@@ -45,12 +45,15 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Sets the paths, starts the back end's stand-in and loads "Loading" (or the scene given); returns the back end (null without one).</summary>
-    public static Fenlevel.Server.BackEnd Start(string root, string data, bool server, string scene = "Loading")
+    /// <summary>
+    /// Sets the paths (settings: another StreamingAssets folder), starts the back end's stand-in and loads "Loading" (or the
+    /// scene given); returns the back end (null without one).
+    /// </summary>
+    public static Fenlevel.Server.BackEnd Start(string root, string data, bool server, string scene = "Loading", string settings = null)
     {
         Engine.AssetsPath = Path.Combine(root, "src", "Assets");
         Application.persistentDataPath = Path.Combine(data, "app");
-        Application.streamingAssetsPath = Path.Combine(Engine.AssetsPath, "StreamingAssets");
+        Application.streamingAssetsPath = settings ?? Path.Combine(Engine.AssetsPath, "StreamingAssets");
         Directory.CreateDirectory(Application.persistentDataPath);
         Fenlevel.Server.BackEnd backEnd = null;
         if (server)

@@ -9,7 +9,7 @@ public class BootTests : EngineTest
 
     void Boot(bool server)
     {
-        backEnd = Program.Start(Root, dataFolder, server);
+        backEnd = Program.Start(Root, dataFolder, server, "Loading", Settings());
         Engine.Run(3f);
     }
 
@@ -25,7 +25,7 @@ public class BootTests : EngineTest
         Boot(true);
         Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.True(Persistent.connected);
-        Assert.Equal("http://127.0.0.1:8780/", Persistent.Instance.serverURL);
+        Assert.StartsWith("http://127.0.0.1:", Persistent.Instance.serverURL);
         Assert.Equal("eu-west-1", fenlevel.aws.registro.AuthManager.CognitoIdentityRegion);
         Assert.True(GameObject.Find("MasterCanvas/UIE - SecurityCode").activeSelf);
         Assert.Equal(VersionConfigData.TrackableType.Game, Persistent.Instance.versionConfig.GetTrackedType("target_game"));

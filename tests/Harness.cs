@@ -29,6 +29,20 @@ public abstract class EngineTest : IDisposable
         }
     }
 
+    /// <summary>The app's settings with the server on a free loopback port, so that test runs don't share one.</summary>
+    protected string Settings()
+    {
+        string folder = Path.Combine(dataFolder, "StreamingAssets");
+        Directory.CreateDirectory(folder);
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string links = File.ReadAllText(Path.Combine(Root, "src", "Assets", "StreamingAssets", "links.json"));
+        File.WriteAllText(Path.Combine(folder, "links.json"), links.Replace("127.0.0.1:8780", "127.0.0.1:" + port));
+        return folder;
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();
@@ -43,9 +57,10 @@ public abstract class MenuTest : EngineTest
 
     protected MenuTest()
     {
-        backEnd = Program.Start(Root, dataFolder, true);
+        backEnd = Program.Start(Root, dataFolder, true, "Loading", Settings());
         Engine.Run(3f);
     }
+
 
     public override void Dispose()
     {

@@ -14,7 +14,7 @@ public class StartTests : EngineTest
         var console = Console.Out;
         Console.SetOut(output);
         int code;
-        try { code = Program.Main(new[] { "--data", dataFolder, script }); }
+        try { code = Program.Main(new[] { "--data", dataFolder, "--no-server", script }); }
         finally { Console.SetOut(console); }
         Assert.Equal(0, code);
         Assert.Contains("scene Loading", output.ToString());
