@@ -97,9 +97,7 @@ public static class Program
         switch (w[0])
         {
             case "click":
-                var button = Require(w[1]).GetComponent<Button>() ?? throw new Exception("no Button at " + w[1]);
-                if (!button.interactable) throw new Exception(w[1] + " is not interactable");
-                button.onClick.Invoke();
+                Require(w[1], true).GetComponent<Button>().onClick.Invoke();
                 break;
             case "type":
                 var field = Require(w[1]).GetComponent<InputField>() ?? throw new Exception("no InputField at " + w[1]);
@@ -132,22 +130,29 @@ public static class Program
         Engine.Frame();
     }
 
-    /// <summary>An object by its path from a root, active or not.</summary>
-    static GameObject Find(string path)
+    /// <summary>The objects at a path from a root, active or not; same-named siblings all match.</summary>
+    static System.Collections.Generic.IEnumerable<GameObject> FindAll(string path)
     {
-        string first = path.Split('/')[0];
-        foreach (var root in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.transform.parent == null && g.name == first))
+        var level = Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.transform.parent == null).Select(g => g.transform);
+        var parts = path.Split('/');
+        for (int i = 0; i < parts.Length; i++)
         {
-            var t = path == first ? root.transform : root.transform.Find(path.Substring(first.Length + 1));
-            if (t != null) return t.gameObject;
+            string name = parts[i];
+            level = level.Where(t => t.name == name).ToList();
+            if (i < parts.Length - 1) level = level.SelectMany(t => t.Cast<Transform>()).ToList();
         }
-        return null;
+        return level.Select(t => t.gameObject);
     }
 
-    static GameObject Require(string path)
+    static GameObject Find(string path) { return FindAll(path).FirstOrDefault(); }
+
+    /// <summary>The first active object at the path (for a click, the first active one whose Button is interactable).</summary>
+    static GameObject Require(string path, bool clickable = false)
     {
-        var go = Find(path) ?? throw new Exception("no object " + path);
-        if (!go.activeInHierarchy) throw new Exception(path + " is not active");
+        var found = FindAll(path).ToList();
+        if (found.Count == 0) throw new Exception("no object " + path);
+        var go = found.FirstOrDefault(g => g.activeInHierarchy && (!clickable || (g.GetComponent<Button>() != null && g.GetComponent<Button>().interactable)));
+        if (go == null) throw new Exception(path + (clickable ? " is not active and interactable" : " is not active"));
         return go;
     }
 

@@ -45,7 +45,13 @@ public class GameSaveData
 
     public void UpdateSession(bool session) { this.session = session; SaveGameSaveData(); }
     public void UpdateFirstTimeOpened(bool firstTime) { firstTimeOpened = firstTime; SaveGameSaveData(); }
-    public void UpdateChildName(string name) { childName = name; SaveGameSaveData(); }
+    /// <summary>The guide reads the child's name from PlayerPrefs "name", so it is kept there too.</summary>
+    public void UpdateChildName(string name)
+    {
+        childName = name;
+        PlayerPrefs.SetString("name", name);
+        SaveGameSaveData();
+    }
     public void NewUserRegistered(bool registered) { newUserRegistered = registered; SaveGameSaveData(); }
     public void UpdateLimitMissionsReached(bool reached) { limitMissionsReached = reached; SaveGameSaveData(); }
     public void UpdateUserDeleted(bool deleted) { userDeleted = deleted; SaveGameSaveData(); }

@@ -81,6 +81,7 @@ public class GamesManager
         ManagerLoader.loadingBar.SetActive(false);
         currentGame.SetActive(false);
         readyToTrack = true;
+        ManagerLoader.GetComponent<QRInterfaceFindManager>().StartTracking();
         EventServer.EndLoadGame(id);
     }
 

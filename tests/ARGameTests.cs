@@ -13,18 +13,6 @@ using Xunit;
 public class ARGameTests : MenuTest
 {
 
-    static void Enter(string id, bool placeFiles = true)
-    {
-        string content = Path.Combine(Root, "stubs", "Server", "content");
-        if (placeFiles)
-            foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
-                File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
-        Persistent.Instance.Mission = id;
-        SceneManager.LoadScene(1);
-        Engine.Run(2f);
-    }
-
-    static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
 
     static void Press(string path)
     {
@@ -68,7 +56,7 @@ public class ARGameTests : MenuTest
     {
         Enter("GAMEEXAMPLE");
         FindTargetAndListen();
-        Assert.Equal("Shall we play?", GuideText);
+        Assert.Equal("Shall we play, Earthling?", GuideText);   // the child name's default, in the user's language
         GameObject.Find("OptionButtons").transform.GetChild(1).GetComponent<Button>().onClick.Invoke();
         Engine.Run(0.5f);
         Assert.True(GamesManager.Instance.playing);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -96,4 +97,18 @@ public abstract class MenuTest : EngineTest
         Fill(email, password).Login();
         Engine.Run(1f);
     }
+
+    /// <summary>The mission's files placed as the download leaves them, then the AR scene.</summary>
+    protected static void Enter(string id, bool placeFiles = true)
+    {
+        string content = Path.Combine(Root, "stubs", "Server", "content");
+        if (placeFiles)
+            foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
+                File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
+        Persistent.Instance.Mission = id;
+        SceneManager.LoadScene(1);
+        Engine.Run(2f);
+    }
+
+    protected static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
 }
