@@ -31,7 +31,7 @@ namespace Fenlevel.Server
             return backEnd;
         }
 
-        static string Run(BackEnd backEnd, string request, Func<BackEnd, JsonObject, JsonObject> function)
+        internal static string Run(BackEnd backEnd, string request, Func<BackEnd, JsonObject, JsonObject> function)
         {
             var parsed = string.IsNullOrWhiteSpace(request) ? null : JsonNode.Parse(request);
             JsonObject reply = function(backEnd, parsed as JsonObject ?? new JsonObject());
@@ -46,7 +46,7 @@ namespace Fenlevel.Server
             return accounts;
         }
 
-        static string Email(JsonObject request) => (Str(request, "email") ?? "").Trim().ToLowerInvariant();
+        internal static string Email(JsonObject request) => (Str(request, "email") ?? "").Trim().ToLowerInvariant();
 
         static JsonObject Find(BackEnd backEnd, JsonObject request)
         {
@@ -54,7 +54,7 @@ namespace Fenlevel.Server
             return email.Length == 0 ? null : Accounts(backEnd)[email] as JsonObject;
         }
 
-        static string Str(JsonObject o, string key)
+        internal static string Str(JsonObject o, string key)
         {
             var node = o[key];
             if (node == null) return null;
@@ -62,7 +62,7 @@ namespace Fenlevel.Server
             return node.ToJsonString();
         }
 
-        static bool? Bool(JsonObject o, string key)
+        internal static bool? Bool(JsonObject o, string key)
         {
             if (o[key] is JsonValue v)
             {
@@ -72,7 +72,7 @@ namespace Fenlevel.Server
             return null;
         }
 
-        static JsonArray Strings(JsonObject account, string key)
+        internal static JsonArray Strings(JsonObject account, string key)
         {
             if (account[key] is JsonArray a) return a;
             a = new JsonArray();
@@ -80,8 +80,8 @@ namespace Fenlevel.Server
             return a;
         }
 
-        static bool Contains(JsonArray list, string item) =>
-            list.Any(n => n is JsonValue v && v.TryGetValue(out string s) && s == item);
+        internal static bool Contains(JsonArray list, string item) =>
+            list != null && list.Any(n => n is JsonValue v && v.TryGetValue(out string s) && s == item);
 
         // SingUpGETData {created, errCode, errMsg, emailExists}. No app code reads the codes;
         // "0" created, "1" e-mail exists, "2" no e-mail.

@@ -4,11 +4,13 @@
 // catalogue is the content file catalogue.json (read at each call): an array of missions in
 // MissionDB's shape plus "visibilityGroups" (none: "default"). An account's downloaded missions
 // live in Store.Root["accounts"][email]["missionsDownloaded"]. Each reply is the result object as a
-// JSON string literal (BackEnd.AsJsonString), which AuthManager.FormatReceivedPayload unwraps.
+// JSON string literal (BackEnd.AsJsonString), which AuthManager.FormatReceivedPayload unwraps; the
+// request helpers are AccountFunctions'.
 using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using static Fenlevel.Server.AccountFunctions;
 
 namespace Fenlevel.Server
 {
@@ -27,50 +29,12 @@ namespace Fenlevel.Server
             return backEnd;
         }
 
-        static string Run(BackEnd backEnd, string request, Func<BackEnd, JsonObject, JsonObject> function)
-        {
-            var parsed = string.IsNullOrWhiteSpace(request) ? null : JsonNode.Parse(request);
-            JsonObject reply = function(backEnd, parsed as JsonObject ?? new JsonObject());
-            return BackEnd.AsJsonString(reply.ToJsonString());
-        }
-
-        static string Email(JsonObject request) => (Str(request, "email") ?? "").Trim().ToLowerInvariant();
-
         /// <summary>The account by e-mail (keyed as AccountFunctions keys it), or null.</summary>
         static JsonObject Find(BackEnd backEnd, JsonObject request)
         {
             string email = Email(request);
             return email.Length == 0 ? null : (backEnd.Store.Root["accounts"] as JsonObject)?[email] as JsonObject;
         }
-
-        static string Str(JsonObject o, string key)
-        {
-            var node = o[key];
-            if (node == null) return null;
-            if (node is JsonValue v && v.TryGetValue(out string s)) return s;
-            return node.ToJsonString();
-        }
-
-        static bool? Bool(JsonObject o, string key)
-        {
-            if (o[key] is JsonValue v)
-            {
-                if (v.TryGetValue(out bool b)) return b;
-                if (v.TryGetValue(out string s) && bool.TryParse(s, out b)) return b;
-            }
-            return null;
-        }
-
-        static JsonArray Strings(JsonObject account, string key)
-        {
-            if (account[key] is JsonArray a) return a;
-            a = new JsonArray();
-            account[key] = a;
-            return a;
-        }
-
-        static bool Contains(JsonArray list, string item) =>
-            list != null && list.Any(n => n is JsonValue v && v.TryGetValue(out string s) && s == item);
 
         static JsonArray Catalogue(BackEnd backEnd)
         {
