@@ -118,7 +118,11 @@ public static class Program
                 break;
             case "touch":
                 var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
-                Require(w[1]).SendMessage("OnTriggerEnter", other);
+                var touched = Require(w[1]);
+                touched.SendMessage("OnTriggerEnter", other);
+                // Two solid colliders also collide: OnCollisionEnter gets a Collision built from the other's collider.
+                var own = touched.GetComponent<Collider>();
+                if (!other.isTrigger && (own == null || !own.isTrigger)) touched.SendMessage("OnCollisionEnter", new Collision(other));
                 break;
             case "wait":
                 Engine.Run(float.Parse(w[1]));

@@ -244,13 +244,11 @@ public class CatcherAgentGenerator : MonoBehaviour
 		var generateGood = SolsaVo.Generic.CheckProb(catcherdata.GoodProbabilityLvl[catcherdata.currentLevel]);
 		if (generateGood)
 		{
-			// The upper bound is passed as Count - 1, which assumes GetRandomCasted includes its
-			// maximum.
-			newAgent = Instantiate(catchergame.goodAgents[SolsaVo.Generic.GetRandomCasted(0, catchergame.goodAgents.Count - 1)], GeneratorTargetPos.transform, false);
+			newAgent = Instantiate(catchergame.goodAgents[SolsaVo.Generic.GetRandomCasted(0, catchergame.goodAgents.Count)], GeneratorTargetPos.transform, false);
 		}
 		else
 		{
-			newAgent = Instantiate(catchergame.badAgents[SolsaVo.Generic.GetRandomCasted(0, catchergame.badAgents.Count - 1)], GeneratorTargetPos.transform, false);
+			newAgent = Instantiate(catchergame.badAgents[SolsaVo.Generic.GetRandomCasted(0, catchergame.badAgents.Count)], GeneratorTargetPos.transform, false);
 		}
 
 		// The agent is held kinematic so it stays at the generator until it is thrown.

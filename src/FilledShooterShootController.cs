@@ -160,7 +160,7 @@ public class FilledShooterShootController : MonoBehaviour {
     {
         // Ammunition rises by one every frame while held. The WaitTime result below gates nothing
         // after it and only advances the shared timer.
-        if (Input.GetMouseButton(0) && currentMunition < totalMunition)
+        if ((Input.GetMouseButton(0) || Input.GetMouseButton(1)) && currentMunition < totalMunition)
         {
             currentMunition++;
             GamesManager.Instance.GetCurrentGame<FilledShooterGame>().bulletBar.UpdateBar(currentMunition);
