@@ -19,6 +19,7 @@ namespace SolsaVo
             for (int i = 0; i < size; i++)
             {
                 GameObject go = GameObject.Instantiate(this.prefab);
+                go.SetActive(false);
                 this.list.Add(go);
             }
         }
