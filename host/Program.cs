@@ -118,7 +118,9 @@ public static class Program
                 break;
             case "touch":
                 var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
-                Require(w[1]).SendMessage("OnTriggerEnter", other);
+                var receiver = Require(w[1]);
+                receiver.SendMessage("OnTriggerEnter", other);
+                receiver.SendMessage("OnCollisionEnter", new Collision(other));
                 break;
             case "wait":
                 Engine.Run(float.Parse(w[1]));

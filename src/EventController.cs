@@ -103,6 +103,8 @@ public class EventController : MonoBehaviour
         target = Myself.GetComponent<Controller>();
         Fenlevel = GamesManager.Instance.GameMark.transform.Find("Fenlevel").gameObject;
         tuto = Fenlevel.GetComponent<FenlevelBehavTut>();
+        image = GamesManager.Instance.ManagerLoader.screenText.gameObject;
+        text = GamesManager.Instance.ManagerLoader.screenText;
         Myself.SetActive(true);
         this.gameObject.SetActive(true);
         // Stop clears objects from a previous run before NextLevel spawns level 0; Go calling them

@@ -112,7 +112,7 @@ public class NewThirdPersonController : MonoBehaviour
             //Generamos un index aleatorio de entre todos los GameObject asociados a un target
             int rIndex = Generic.GetRandomCasted(0, aux.Count);
             //Con el index generado sacamos un GameObject random de esa lista
-            int rIndexChild = Generic.GetRandomCasted(0, aux[rIndex].Count-1);
+            int rIndexChild = Generic.GetRandomCasted(0, aux[rIndex].Count);
 
             //Instanciamos el GameObject generado y lo eliminamos de la lista
             GameObject obj = Instantiate(aux[rIndex][rIndexChild], currentGameScene.transform);            
@@ -175,6 +175,7 @@ public class NewThirdPersonController : MonoBehaviour
     /// </summary>
     public void LoseAction()
     {
+        nextState = FlowStates.Lose;
         StartCoroutine(LoseCorroutine());
     }
 

@@ -87,7 +87,7 @@ public class Runner3DObstacle : MonoBehaviour
 
         else if (checkProb(gameData.goodObsProb[gameData.currentLevel]))
         {
-            Obstacle = Instantiate(runner3DGame.goodObs[SolsaVo.Generic.GetRandomCasted(0,runner3DGame.goodObs.Count-1)], transform, true);
+            Obstacle = Instantiate(runner3DGame.goodObs[SolsaVo.Generic.GetRandomCasted(0,runner3DGame.goodObs.Count)], transform, true);
             obstacleType = ObstacleType.Good;
         }
 

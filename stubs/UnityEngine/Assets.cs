@@ -212,8 +212,10 @@ namespace UnityEngine
                     if (head.StartsWith("!") && indent == 0)
                     {
                         int sp = head.IndexOf(' ');
-                        var asset = Placeholder(FindType(head.Substring(1, sp - 1)), head.Substring(sp + 1).Trim());
-                        result[asset.name] = asset;
+                        string assetName = head.Substring(sp + 1).Trim();
+                        // As in Unity, an asset looked up by its file name ("1_1.controller") is named without the extension.
+                        var asset = Placeholder(FindType(head.Substring(1, sp - 1)), Path.GetExtension(assetName) == ".controller" ? Path.GetFileNameWithoutExtension(assetName) : assetName);
+                        result[assetName] = asset;
                         continue;
                     }
                     while (stack.Count > 0 && stack[stack.Count - 1].Key >= indent) stack.RemoveAt(stack.Count - 1);
