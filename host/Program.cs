@@ -118,6 +118,7 @@ public static class Program
                 break;
             case "touch":
                 var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
+                if (!other.enabled) throw new Exception("the Collider at " + w[2] + " is disabled");
                 var receiver = Require(w[1]);
                 receiver.SendMessage("OnTriggerEnter", other);
                 receiver.SendMessage("OnCollisionEnter", new Collision(other));
