@@ -116,6 +116,7 @@ public static class Program
                 break;
             case "touch":
                 var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
+                if (!other.enabled) throw new Exception("the Collider at " + w[2] + " is disabled");
                 var touched = Require(w[1]);
                 touched.SendMessage("OnTriggerEnter", other);
                 // Two solid colliders also collide: OnCollisionEnter gets a Collision built from the other's collider.
