@@ -48,6 +48,8 @@ public class Events : MonoBehaviour
         gameCanv = GamesManager.Instance.currentGame.GetGameCanv();
         
         nutu = Fenlevel.GetComponent<FenlevelBehavTut>();
+        image = GamesManager.Instance.ManagerLoader.image;
+        text = image.GetComponentInChildren<Text>();
 
         end = (GamesManager.Instance.currentGame as CastlevsCastleGame).endImage;
         
@@ -69,6 +71,7 @@ public class Events : MonoBehaviour
         stateIm.gameObject.SetActive(true);
 
         lvl = 1;
+        state = 0;
         stateIm.sprite = lvl1aux[2];
             
         goodC = (GamesManager.Instance.currentGame as CastlevsCastleGame).cast1.GetComponent<Spawner>();

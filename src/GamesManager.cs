@@ -62,8 +62,8 @@ public class GamesManager
             JsonData tutorial = JsonMapper.ToObject(File.ReadAllText(path + "tutorial.json"));
             Persistent.Instance.InteractionsTut = ParseInteractions(tutorial["Interactions"]);
             currentGame = (IGame)Activator.CreateInstance(Type.GetType(tutorial["Game"].ToString(), true));
-            currentGame.GetGameData().ParseGameData(tutorial);
             currentGame.GetGameData().ParseBasicGameData(tutorial);
+            currentGame.GetGameData().ParseGameData(tutorial);
         }
         catch (Exception e)
         {

@@ -141,7 +141,7 @@ public class TrowManager : MonoBehaviour
         GamesManager.Instance.currentGame.GetGameCanv().transform.Find ("ShooterUI").gameObject.SetActive(false); //desactivar la intefase
 
         money = GameObject.FindGameObjectsWithTag("groc");
-        for(int i = 0; i < money.Length - 1; i++) //canvio, la municio que esta apareixen en el scorm la destrueixo per a donarli un millor aspecte
+        for(int i = 0; i < money.Length; i++) //canvio, la municio que esta apareixen en el scorm la destrueixo per a donarli un millor aspecte
         {
             // The coin prefab also carries the tag, so it is skipped to keep it available for
             // later shots.
@@ -184,7 +184,7 @@ public class TrowManager : MonoBehaviour
         if (data.punts)
         {
             // These checks do not exclude each other. With counts 5, 3, 3 both elements[3] and
-            // elements[6] are shown, in that order.
+            // elements[0] are shown, in that order.
             if (aux1 > aux2 && aux1 > aux3)
             {
                 dialeg(data.elements[3]);
@@ -199,7 +199,7 @@ public class TrowManager : MonoBehaviour
             }
             if (aux1 == aux2 || aux1 == aux3 || aux2 == aux3)
             {
-                dialeg(data.elements[6]);
+                dialeg(data.elements[0]);
             }
         }
         else if (aux1 < 2 && aux2 < 2 && aux3 < 2)
