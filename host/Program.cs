@@ -119,6 +119,8 @@ public static class Program
             case "touch":
                 var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
                 Require(w[1]).SendMessage("OnTriggerEnter", other);
+                // As in Unity, a collider inside a trigger also gets OnTriggerStay.
+                Require(w[1]).SendMessage("OnTriggerStay", other);
                 break;
             case "wait":
                 Engine.Run(float.Parse(w[1]));
