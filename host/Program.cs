@@ -119,6 +119,8 @@ public static class Program
                 if (!other.enabled) throw new Exception("the Collider at " + w[2] + " is disabled");
                 var touched = Require(w[1]);
                 touched.SendMessage("OnTriggerEnter", other);
+                // As in Unity, a collider inside a trigger also gets OnTriggerStay.
+                touched.SendMessage("OnTriggerStay", other);
                 // Two solid colliders also collide: OnCollisionEnter gets a Collision built from the other's collider.
                 var own = touched.GetComponent<Collider>();
                 if (!other.isTrigger && (own == null || !own.isTrigger)) touched.SendMessage("OnCollisionEnter", new Collision(other));
