@@ -97,7 +97,10 @@ public static class Program
         switch (w[0])
         {
             case "click":
-                var button = Require(w[1]).GetComponent<Button>() ?? throw new Exception("no Button at " + w[1]);
+                var pressed = Require(w[1]);
+                // An object with a Collider and no Button is pressed on with the mouse: it gets OnMouseDown.
+                if (pressed.GetComponent<Button>() == null && pressed.GetComponent<Collider>() != null) { pressed.SendMessage("OnMouseDown"); break; }
+                var button = pressed.GetComponent<Button>() ?? throw new Exception("no Button at " + w[1]);
                 if (!button.interactable) throw new Exception(w[1] + " is not interactable");
                 button.onClick.Invoke();
                 break;
