@@ -46,12 +46,13 @@ public class Builder3DController : MonoBehaviour {
         currentGameScene.transform.SetParent(parentTrans, false);
         currentGameScene.SetActive(true);
 
+        // The canvas is shown first: StopControllers hid it, and an inactive canvas hides its timer.
+        game.gameCanv.SetActive(true);
         timerUI = game.gameCanv.GetComponentInChildren<TimerUI>();
         timerUI.Init(gameData.totalTimeLvl[gameData.currentLevel], () => { runOutOfTime = true; });
         timerUI.StartTimer();
 
         game.gameObj.GetComponent<Builder3DCatcherController>().Init();
-        game.gameCanv.SetActive(true);
 
         // Runs on ManagerLoader, so the piece generation coroutine is tied to that object's
         // lifetime, not this one.
