@@ -175,8 +175,8 @@ public class Platform3DPlayerController : MonoBehaviour {
         if (onEnter) {
             currentAspect.SetActive(false);
             currentAspect = RuningRightAspect;
-            currentAspect.GetComponentInChildren<Animator>().Play(0);
             currentAspect.SetActive(true);
+            currentAspect.GetComponentInChildren<Animator>().Play(0);
         }
         StopMovement();
         // 0.6 and -0.6 are the input thresholds shared with the terrain controller, so player and
