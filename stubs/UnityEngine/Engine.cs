@@ -61,14 +61,15 @@ namespace UnityEngine
             CallAll("Update");
             StepCoroutines(false);
             CallAll("LateUpdate");
-            StepCoroutines(true);
-            Input.EndFrame();
+            // As in Unity, destroyed objects go after the update loop, before WaitForEndOfFrame resumes.
             while (destroyQueue.Count > 0)
             {
                 var list = destroyQueue.ToList();
                 destroyQueue.Clear();
                 foreach (var o in list) DestroyNow(o);
             }
+            StepCoroutines(true);
+            Input.EndFrame();
             SceneManager.LoadPending();
         }
 
