@@ -73,8 +73,7 @@ public class PerspectivePuzzleController: MonoBehaviour {
     //                              Win and Lose Behaviour
     public void LoseAction() {
         currentTimerUI.StopTimer();
-        // This path leaves nextState unchanged, so if it is still Play, Update can still start a
-        // second win or lose sequence while this one runs.
+        nextState = FlowStates.Lose;
         GamesManager.Instance.ManagerLoader.StartCoroutine(LoseCorroutine());  
     }
 
@@ -107,6 +106,8 @@ public class PerspectivePuzzleController: MonoBehaviour {
     }
 
     public void WinAction() {
+        if( nextState != FlowStates.Play ) return;
+        nextState = FlowStates.NextLevel;
         currentTimerUI.StopTimer();
         GetComponentInChildren<PerspectivePuzzleComposition>().ShowFixed();
         GamesManager.Instance.ManagerLoader.StartCoroutine(WinCorroutine());          

@@ -1,0 +1,175 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using Vuforia;
+using Xunit;
+
+/// <summary>
+/// Whack, Memory, Builder3D, Platform3D and PerspectivePuzzle played from their missions in the AR
+/// scene, as the start joins them: the files placed as the download leaves them, the target found,
+/// the guide's Go, then the game's input (a press on a Collider is OnMouseDown, a trigger is
+/// OnTriggerEnter).
+/// </summary>
+public class ARGamesCTests : MenuTest
+{
+    static void Play(string id)
+    {
+        string content = Path.Combine(Root, "stubs", "Server", "content");
+        foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
+            File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
+        Persistent.Instance.Mission = id;
+        SceneManager.LoadScene(1);
+        Engine.Run(2f);
+        Assert.True(TrackerStandIn.Report("target_game", true));
+        Engine.Run(9f);
+        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(0.5f);
+        Assert.True(GamesManager.Instance.playing);
+    }
+
+    static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
+    static string ScreenText { get { return GamesManager.Instance.ManagerLoader.screenText.text; } }
+    static int Level { get { return GamesManager.Instance.currentGame.GetGameData().currentLevel; } }
+
+    /// <summary>An object of the level's scene, as "SceneN(Clone)(Clone)/path" under the game object.</summary>
+    static GameObject InScene(string game, string path)
+    {
+        var t = GamesManager.Instance.currentGame.GetGameObj().transform.Find(game + "Scene" + (Level + 1) + "(Clone)(Clone)/" + path);
+        return t == null ? null : t.gameObject;
+    }
+
+    static void Press(string game, string path) { InScene(game, path).SendMessage("OnMouseDown"); Engine.Run(0.1f); }
+    static void Touch(string game, string path, string other) { InScene(game, path).SendMessage("OnTriggerEnter", InScene(game, other).GetComponent<Collider>()); Engine.Run(0.1f); }
+
+    [Fact]
+    public void WhackCountsGoodTapsUpToTheGoalThenEscapedMolesLoseTheNextLevel()
+    {
+        Play("WHACK");
+        var points = GameObject.Find("Canvas/WhackCanv(Clone)/UIPoints/CounterPoints/Current").GetComponent<Text>();
+        Assert.False(GameObject.Find("Canvas/WhackCanv(Clone)").transform.Find("UITime").gameObject.activeSelf);
+        Press("Whack", "Hole1/GoodAgent(Clone)");
+        Assert.Equal("3", points.text);
+        // A smashed mole takes no second point.
+        Press("Whack", "Hole1/GoodAgent(Clone)");
+        Assert.Equal("3", points.text);
+        Press("Whack", "Hole2/GoodAgent(Clone)");
+        Assert.Equal("Level 2!", ScreenText);
+        Engine.Run(2f);
+        Assert.Equal(1, Level);
+        Assert.Equal("2", points.text);
+        // Level 2's moles stay up 2 s; each one that hides costs a point, and 0 points lose.
+        Engine.Run(4f);
+        Assert.False(GamesManager.Instance.playing);
+        Assert.Equal("Oh no, the moles got away. Try again!", GuideText);
+    }
+
+    [Fact]
+    public void MemoryShowsTheCardsOnTheFirstTapTurnsBackAWrongPairAndClearsARightOne()
+    {
+        Play("MEMORY");
+        Press("Memory", "Spot1/Card");
+        Assert.True(InScene("Memory", "Spot2/Card/Released").activeSelf);
+        Engine.Run(1.5f);
+        Assert.True(InScene("Memory", "Spot2/Card/Locked").activeSelf);
+        Press("Memory", "Spot1/Card");
+        Press("Memory", "Spot2/Card");
+        Engine.Run(4.5f);
+        Assert.Equal("Level 2!", ScreenText);
+        Engine.Run(1.5f);
+        // Level 2 deals faces 1 at spots 1 and 3, faces 2 at spots 2 and 4 (the draws are seeded).
+        Press("Memory", "Spot1/Card");
+        Engine.Run(1.5f);
+        Press("Memory", "Spot1/Card");
+        Press("Memory", "Spot2/Card");
+        Engine.Run(1.5f);
+        Assert.True(InScene("Memory", "Spot1/Card/Locked").activeSelf);
+        Assert.True(InScene("Memory", "Spot2/Card/Locked").activeSelf);
+        Press("Memory", "Spot1/Card");
+        Press("Memory", "Spot3/Card");
+        Engine.Run(1.5f);
+        Assert.True(InScene("Memory", "Spot3/Card/Deleting").activeSelf);
+        Assert.True(GamesManager.Instance.playing);
+        // The time (20 s) runs out with a pair left: the loss.
+        Engine.Run(22f);
+        Assert.Equal("Oh no, the time ran out. Try again!", GuideText);
+    }
+
+    [Fact]
+    public void Builder3DLocksOnlyTheRightPieceInASpotAndLevel2StartsWithItsTimer()
+    {
+        Play("BUILDER3D");
+        Touch("Builder3D", "Spot1", "Base(Clone)");
+        Engine.Run(2.5f);
+        Assert.Equal(1, Level);
+        Assert.True(GameObject.Find("Canvas/Builder3DCanv(Clone)/TimerUI/Fill").GetComponent<Image>().fillAmount > 0.9f);
+        Engine.Run(0.6f);
+        // The roof in the base's spot does not count, nor is it locked.
+        Touch("Builder3D", "Spot1", "Roof(Clone)");
+        Assert.False(InScene("Builder3D", "Roof(Clone)").GetComponent<Builder3DCatchable>().IsReady());
+        Touch("Builder3D", "Spot2", "Roof(Clone)");
+        Engine.Run(2f);
+        Assert.Equal(1, Level);
+        Touch("Builder3D", "Spot1", "Base(Clone)");
+        Assert.True(InScene("Builder3D", "Base(Clone)").GetComponent<Builder3DCatchable>().IsReady());
+        Engine.Run(6f);
+        Assert.Equal("Well done, you built it!", GuideText);
+    }
+
+    [Fact]
+    public void Platform3DTurnsTheTerrainEachTimeOutCostsALifeALifeUpAddsOneAndTheGoalWins()
+    {
+        Play("PLATFORM3D");
+        var lives = GameObject.Find("Canvas/Platform3DCanv(Clone)/LifesCounter/Text").GetComponent<Text>();
+        var terrain = InScene("Platform3D", "Terrain").transform;
+        for (int frame = 0; frame < 4; frame++)
+        {
+            Input.Press(KeyCode.LeftArrow);
+            Engine.Frame();
+        }
+        Assert.InRange(terrain.eulerAngles.y, 350f, 359.9f);
+        Touch("Platform3D", "Terrain/Life", "Player");
+        Assert.Equal("3", lives.text);
+        Engine.Run(8f);
+        Assert.Equal("2", lives.text);
+        Assert.True(GamesManager.Instance.playing);
+        Touch("Platform3D", "Terrain/Goal", "Player");
+        Assert.True(InScene("Platform3D", "Player/Win").activeSelf);
+        Engine.Run(2.5f);
+        Assert.Equal(1, Level);
+        // Level 2 starts with its own lives; two time-outs end them.
+        Assert.Equal("2", lives.text);
+        Engine.Run(19f);
+        Assert.Equal("Oh no, no lives left. Try again!", GuideText);
+    }
+
+    static void LookFrom(string target)
+    {
+        var camera = GamesManager.Instance.ManagerLoader.ARCamera.transform;
+        camera.position = InScene("PerspectivePuzzle", target).transform.position;
+        camera.rotation = Quaternion.LookRotation(InScene("PerspectivePuzzle", "TargetLook").transform.position - camera.position);
+    }
+
+    [Fact]
+    public void PerspectivePuzzleIsWonAtTheViewpointOnceAndNotAfterTheTimeRanOut()
+    {
+        Play("PERSPECTIVEPUZZLE");
+        LookFrom("TargetPosition");
+        Engine.Run(0.1f);
+        Assert.True(InScene("PerspectivePuzzle", "Composition/Fixed").activeSelf);
+        Engine.Run(1.5f);
+        Assert.Equal("Level 2!", ScreenText);
+        Engine.Run(1f);
+        Assert.Equal(1, Level);
+        // Level 2's viewpoint is elsewhere; the time runs out, then the player finds it during the loss.
+        Engine.Run(19.5f);
+        Assert.True(GamesManager.Instance.playing);
+        Engine.Run(0.5f);
+        LookFrom("TargetPosition");
+        Engine.Run(1.5f);
+        Assert.False(GamesManager.Instance.playing);
+        Assert.Equal("", ScreenText);
+        Engine.Run(3f);
+        Assert.Equal("Oh no, the time ran out. Try again!", GuideText);
+    }
+}
