@@ -97,6 +97,9 @@ public static class Program
         switch (w[0])
         {
             case "click":
+                var pressed = Require(w[1]);
+                // An object with a Collider and no Button is pressed on with the mouse: it gets OnMouseDown.
+                if (pressed.GetComponent<Button>() == null && pressed.GetComponent<Collider>() != null) { pressed.SendMessage("OnMouseDown"); break; }
                 Require(w[1], true).GetComponent<Button>().onClick.Invoke();
                 break;
             case "type":
