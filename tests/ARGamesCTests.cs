@@ -13,23 +13,7 @@ using Xunit;
 /// </summary>
 public class ARGamesCTests : MenuTest
 {
-    static void Play(string id)
-    {
-        string content = Path.Combine(Root, "stubs", "Server", "content");
-        foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
-            File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
-        Persistent.Instance.Mission = id;
-        SceneManager.LoadScene(1);
-        Engine.Run(2f);
-        Assert.True(TrackerStandIn.Report("target_game", true));
-        Engine.Run(9f);
-        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
-        Engine.Run(0.5f);
-        Assert.True(GamesManager.Instance.playing);
-    }
 
-    static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
-    static string ScreenText { get { return GamesManager.Instance.ManagerLoader.screenText.text; } }
     static int Level { get { return GamesManager.Instance.currentGame.GetGameData().currentLevel; } }
 
     /// <summary>An object of the level's scene, as "SceneN(Clone)(Clone)/path" under the game object.</summary>

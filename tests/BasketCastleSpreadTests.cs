@@ -11,29 +11,9 @@ using Xunit;
 /// </summary>
 public class BasketCastleSpreadTests : MenuTest
 {
-    static string Content { get { return Path.Combine(Root, "stubs", "Server", "content"); } }
 
-    /// <summary>The mission's files placed as the download leaves them (the tutorial's text changed by edit), the AR scene, the target and the guide's Go.</summary>
-    static void Play(string id, System.Func<string, string> edit = null)
-    {
-        foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
-        {
-            string text = File.ReadAllText(Path.Combine(Content, file));
-            File.WriteAllText(Path.Combine(Persistent.Instance.dataPath, file), file.EndsWith("tutorial.json") && edit != null ? edit(text) : text);
-        }
-        Persistent.Instance.Mission = id;
-        SceneManager.LoadScene(1);
-        Engine.Run(2f);
-        Assert.True(TrackerStandIn.Report("target_game", true));
-        Engine.Run(11f);
-        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
-        Engine.Run(1f);
-        Assert.True(GamesManager.Instance.playing);
-    }
 
     static GameObject Obj(string path) { return GameObject.Find(path); }
-    static string ScreenText { get { return GamesManager.Instance.ManagerLoader.screenText.text; } }
-    static string GuideText { get { return Obj("Canvas/Image/Text").GetComponent<Text>().text; } }
     static void Hit(string path, string other, string message = "OnTriggerEnter") { Obj(path).SendMessage(message, Obj(other).GetComponent<Collider>()); }
 
     const string B = "ImageTargetGame/Basket(Clone)/";

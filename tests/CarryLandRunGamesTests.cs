@@ -12,22 +12,6 @@ using Xunit;
 /// </summary>
 public class CarryLandRunGamesTests : MenuTest
 {
-    static void Play(string id, string tutorial = null)
-    {
-        string content = Path.Combine(Root, "stubs", "Server", "content");
-        foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
-            File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
-        if (tutorial != null)
-            File.WriteAllText(Path.Combine(Persistent.Instance.dataPath, id + "tutorial.json"), tutorial);
-        Persistent.Instance.Mission = id;
-        SceneManager.LoadScene(1);
-        Engine.Run(2f);
-        Assert.True(TrackerStandIn.Report("target_game", true));
-        Engine.Run(12f);
-        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
-        Engine.Run(1f);
-        Assert.True(GamesManager.Instance.playing);
-    }
 
     static void Touch(string path, string other, float wait = 0.5f)
     {
@@ -38,8 +22,6 @@ public class CarryLandRunGamesTests : MenuTest
     }
 
     static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
-    static string GuideText { get { return Text("Canvas/Image/Text"); } }
-    static string Tutorial(string id) { return File.ReadAllText(Path.Combine(Root, "stubs", "Server", "content", id + "tutorial.json")); }
 
     const string TP = "ImageTargetGame/third_person(Clone)/";
 
@@ -98,7 +80,7 @@ public class CarryLandRunGamesTests : MenuTest
     [Fact]
     public void NewThirdPersonDrawsEveryThingOfAGroup()
     {
-        string tutorial = Tutorial("NEWTHIRDPERSON").Replace("\"Targets0\": [\"news\"]", "\"Targets0\": [\"news\", \"box\"]")
+        System.Func<string, string> tutorial = t => t.Replace("\"Targets0\": [\"news\"]", "\"Targets0\": [\"news\", \"box\"]")
             .Replace("\"ObjectsAmountLvl\": [\"2\", \"4\"]", "\"ObjectsAmountLvl\": [\"1\", \"4\"]").Replace("\"Targets1\": [\"jar\"]", "\"Targets1\": []");
         bool boxDrawn = false;
         Play("NEWTHIRDPERSON", tutorial);
@@ -160,7 +142,7 @@ public class CarryLandRunGamesTests : MenuTest
     [Fact]
     public void Runner3DPointsGameIsWonByPickupsAndARockAfterTheUnhurtTimeCostsTheLastLife()
     {
-        string tutorial = Tutorial("RUNNER3D").Replace("\"Time\", \"amountToWin\": [\"5\"", "\"Points\", \"amountToWin\": [\"2\"").Replace("\"goodObsProb\": [\"0\", \"0\"]", "\"goodObsProb\": [\"100\", \"0\"]")
+        System.Func<string, string> tutorial = t => t.Replace("\"Time\", \"amountToWin\": [\"5\"", "\"Points\", \"amountToWin\": [\"2\"").Replace("\"goodObsProb\": [\"0\", \"0\"]", "\"goodObsProb\": [\"100\", \"0\"]")
             .Replace("\"smallObsProb\": [\"100\", \"0\"]", "\"smallObsProb\": [\"0\", \"100\"]");
         Play("RUNNER3D", tutorial);
         for (int i = 0; i < 2; i++)

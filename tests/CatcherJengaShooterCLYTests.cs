@@ -13,22 +13,7 @@ using Xunit;
 /// </summary>
 public class CatcherJengaShooterCLYTests : MenuTest
 {
-    static void Play(string id)
-    {
-        string content = Path.Combine(Root, "stubs", "Server", "content");
-        foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
-            File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
-        Persistent.Instance.Mission = id;
-        SceneManager.LoadScene(1);
-        Engine.Run(2f);
-        Assert.True(TrackerStandIn.Report("target_game", true));
-        Engine.Run(9f);
-        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
-        Engine.Run(1f);
-    }
 
-    static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
-    static string ScreenText { get { return GamesManager.Instance.ManagerLoader.screenText.text; } }
 
     /// <summary>The start's touch: OnTriggerEnter, and OnCollisionEnter when neither collider is a trigger.</summary>
     static void Touch(GameObject target, GameObject other)

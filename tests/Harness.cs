@@ -98,17 +98,32 @@ public abstract class MenuTest : EngineTest
         Engine.Run(1f);
     }
 
-    /// <summary>The mission's files placed as the download leaves them, then the AR scene.</summary>
-    protected static void Enter(string id, bool placeFiles = true)
+    /// <summary>The mission's files placed as the download leaves them (edit: changes its tutorial JSON), then the AR scene.</summary>
+    protected static void Enter(string id, bool placeFiles = true, System.Func<string, string> edit = null)
     {
         string content = Path.Combine(Root, "stubs", "Server", "content");
         if (placeFiles)
             foreach (var file in new[] { id + ".json", id + "tutorial.json", id.ToLower() + ".game" })
-                File.Copy(Path.Combine(content, file), Path.Combine(Persistent.Instance.dataPath, file));
+            {
+                string text = File.ReadAllText(Path.Combine(content, file));
+                File.WriteAllText(Path.Combine(Persistent.Instance.dataPath, file), file.EndsWith("tutorial.json") && edit != null ? edit(text) : text);
+            }
         Persistent.Instance.Mission = id;
         SceneManager.LoadScene(1);
         Engine.Run(2f);
     }
 
+    /// <summary>A game mission as the start plays it: entered, its target found, the guide heard, then its Go.</summary>
+    protected static void Play(string id, System.Func<string, string> edit = null)
+    {
+        Enter(id, true, edit);
+        Assert.True(Vuforia.TrackerStandIn.Report("target_game", true));
+        Engine.Run(12f);
+        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(1f);
+        Assert.True(GamesManager.Instance.playing);
+    }
+
+    protected static string ScreenText { get { return GamesManager.Instance.ManagerLoader.screenText.text; } }
     protected static string GuideText { get { return GameObject.Find("Canvas/Image/Text").GetComponent<Text>().text; } }
 }
