@@ -126,21 +126,31 @@ namespace UnityEngine
         /// <summary>Calls a message method by name, private ones too, as Unity does.</summary>
         internal bool Call(string method, object arg = null)
         {
-            for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (var m in Messages(GetType(), method))
             {
-                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name != method) continue;
-                    var ps = m.GetParameters();
-                    if (ps.Length > 1 || (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg))) continue;
-                    object result;
-                    try { result = m.Invoke(this, ps.Length == 0 ? null : new[] { arg }); }
-                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return true; }
-                    if (result is IEnumerator routine) StartCoroutine(routine);
-                    return true;
-                }
+                var ps = m.GetParameters();
+                if (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg)) continue;
+                object result;
+                try { result = m.Invoke(this, ps.Length == 0 ? null : new[] { arg }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return true; }
+                if (result is IEnumerator routine) StartCoroutine(routine);
+                return true;
             }
             return false;
+        }
+
+        static readonly Dictionary<(Type, string), List<MethodInfo>> messages = new Dictionary<(Type, string), List<MethodInfo>>();
+
+        /// <summary>The methods of that name and at most one parameter, the most derived first; looked up once a type.</summary>
+        static List<MethodInfo> Messages(Type type, string method)
+        {
+            if (messages.TryGetValue((type, method), out var found)) return found;
+            found = new List<MethodInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                found.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(m => m.Name == method && m.GetParameters().Length <= 1));
+            messages[(type, method)] = found;
+            return found;
         }
     }
 
