@@ -1,4 +1,4 @@
-// Stand-in for DOTween (Demigiant): src/ only writes `using DG.Tweening;` and calls nothing from it,
+// Stand-in for DOTween: src/ only writes `using DG.Tweening;` and calls nothing from it,
 // so the namespace just has to exist. Written from the callers for Fenlevel, not the maker's code.
 namespace DG.Tweening
 {
