@@ -128,6 +128,29 @@ public static class Program
                 var own = touched.GetComponent<Collider>();
                 if (!other.isTrigger && (own == null || !own.isTrigger)) touched.SendMessage("OnCollisionEnter", new Collision(other));
                 break;
+            case "leave":
+                // The end of a contact, to both objects.
+                var leaving = Require(w[1]);
+                var left = Require(w[2]);
+                if (left.GetComponent<Collider>() == null) throw new Exception("no Collider at " + w[2]);
+                Leave(leaving, left);
+                Leave(left, leaving);
+                break;
+            case "camera":
+                // The device moving: the AR camera (the main camera) stands at X Y Z and looks at the point LX LY LZ.
+                var eye = (Camera.main ?? throw new Exception("no camera")).transform;
+                eye.position = new Vector3(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]));
+                eye.LookAt(new Vector3(float.Parse(w[4]), float.Parse(w[5]), float.Parse(w[6])));
+                break;
+            case "press":
+                Input.Hold(float.Parse(w[1]), float.Parse(w[2]));
+                break;
+            case "move":
+                Input.Move(float.Parse(w[1]), float.Parse(w[2]));
+                break;
+            case "release":
+                Input.Release();
+                break;
             case "wait":
                 Engine.Run(float.Parse(w[1]));
                 return;
@@ -138,6 +161,16 @@ public static class Program
                 throw new Exception("unknown command " + w[0]);
         }
         Engine.Frame();
+    }
+
+    /// <summary>One side of a contact's end: OnTriggerExit(the other's Collider), and OnCollisionExit when neither collider is a trigger.</summary>
+    static void Leave(GameObject go, GameObject other)
+    {
+        var theirs = other.GetComponent<Collider>();
+        if (theirs == null) return;
+        go.SendMessage("OnTriggerExit", theirs);
+        var own = go.GetComponent<Collider>();
+        if (!theirs.isTrigger && (own == null || !own.isTrigger)) go.SendMessage("OnCollisionExit", new Collision(theirs));
     }
 
     /// <summary>The objects at a path from a root, active or not; same-named siblings all match.</summary>

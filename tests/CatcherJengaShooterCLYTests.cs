@@ -65,6 +65,15 @@ public class CatcherJengaShooterCLYTests : MenuTest
         Assert.Equal("Oh no, you lost. Try again!", GuideText);
     }
 
+    /// <summary>A tap on a brick of the tower's bottom row, the device looking at it end-on from -x: 960 is the middle brick, 850 the +z one, 1070 the -z one.</summary>
+    static void TapBrick(float x)
+    {
+        Camera.main.transform.position = new Vector3(-10, 0.5f, 0);
+        Camera.main.transform.LookAt(new Vector3(0, 0.5f, 0));
+        Input.Tap(x, 540);
+        Engine.Frame();
+    }
+
     [Fact]
     public void JengaIsWonByPullingTheFruitBricks()
     {
@@ -72,11 +81,10 @@ public class CatcherJengaShooterCLYTests : MenuTest
         for (int level = 1; level <= 2; level++)
         {
             var bottom = GameObject.Find("ImageTargetGame/JengaObj(Clone)/JengaScene" + level + "(Clone)(Clone)/JengaBottom").transform;
-            var row = bottom.GetChild(0);
             Assert.Equal(3, bottom.childCount);
             // Tower 2 leaves its EMPTY position in the second row open.
             Assert.Equal(level == 1 ? 3 : 2, bottom.GetChild(1).childCount);
-            row.Find("BrickGood(Clone)").GetComponent<JengaBrick>().OnMouseDown();
+            TapBrick(level == 1 ? 960 : 850);
             Engine.Run(0.5f);
             Assert.Equal(level == 1 ? "Well done, you found an apple!" : "Well done, you found a pear!", ScreenText);
             Engine.Run(4.5f);
@@ -92,11 +100,11 @@ public class CatcherJengaShooterCLYTests : MenuTest
         var scene = GameObject.Find("ImageTargetGame/JengaObj(Clone)/JengaScene1(Clone)(Clone)").transform;
         var game = GamesManager.Instance.GetCurrentGame<JengaGame>();
         var row = scene.Find("JengaBottom/New Game Object");
-        row.Find("BrickBad(Clone)").GetComponent<JengaBrick>().OnMouseDown();
+        TapBrick(1070);
         Engine.Run(0.5f);
         Assert.Equal("Oh no, a bomb!", ScreenText);
         Assert.False(game.gameController.canPullBricks);
-        row.Find("BrickGood(Clone)").GetComponent<JengaBrick>().OnMouseDown();
+        TapBrick(960);
         Engine.Run(2f);
         Assert.True(row.Find("BrickGood(Clone)").gameObject.activeSelf);
         Engine.Run(12.5f);

@@ -43,7 +43,7 @@ namespace UnityEngine
             for (float t = 0; t < seconds - 1e-4f; t += dt) Frame(dt);
         }
 
-        /// <summary>One frame: posted actions, timers, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame.</summary>
+        /// <summary>One frame: posted actions, timers, Start, FixedUpdate, OnMouseDown, Update, coroutines, LateUpdate, end of frame.</summary>
         public static void Frame(float dt = 0.05f)
         {
             System.Threading.Tasks.Task[] pending;
@@ -58,6 +58,9 @@ namespace UnityEngine
                 mb.Call("Start");
             }
             CallAll("FixedUpdate");
+            // As in Unity, a press of mouse button 0 sends OnMouseDown to the nearest collider under the pointer.
+            if (Input.GetMouseButtonDown(0) && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit))
+                hit.collider.gameObject.SendMessage("OnMouseDown");
             CallAll("Update");
             StepCoroutines(false);
             CallAll("LateUpdate");
@@ -160,6 +163,7 @@ namespace UnityEngine
             roots.Clear(); destroyQueue.Clear(); timers.Clear();
             while (posted.TryDequeue(out _)) { }
             Time.Reset();
+            Input.Release();
             Input.EndFrame();
             SceneManager.Reset();
             Resources.ClearCache();
@@ -299,18 +303,19 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    /// <summary>Input state for one frame; the start sets it (Press, Tap) and it clears at the end of the frame.</summary>
+    /// <summary>Input state for one frame; the start sets it (Press, Tap, Hold) and it clears at the end of the frame, but for a held touch.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly HashSet<int> buttons = new HashSet<int>();
         static Touch[] frameTouches = new Touch[0];
+        static bool held;
 
         public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return buttons.Contains(button); }
+        public static bool GetMouseButton(int button) { return buttons.Contains(button) || (button == 0 && held); }
         public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static int touchCount { get { return frameTouches.Length; } }
@@ -327,6 +332,29 @@ namespace UnityEngine
             buttons.Add(0);
             frameTouches = new[] { new Touch { position = new Vector2(x, y), phase = TouchPhase.Began } };
         }
-        internal static void EndFrame() { keys.Clear(); buttons.Clear(); frameTouches = new Touch[0]; }
+        /// <summary>Stand-in entry: mouse button 0 and one touch go down at this screen point and stay down, the touch Stationary after its first frame, until Release.</summary>
+        public static void Hold(float x, float y)
+        {
+            Tap(x, y);
+            held = true;
+        }
+        /// <summary>Stand-in entry: the held touch moves to this screen point during the next frame (phase Moved, with its deltaPosition).</summary>
+        public static void Move(float x, float y)
+        {
+            var to = new Vector2(x, y);
+            frameTouches = new[] { new Touch { position = to, deltaPosition = to - (Vector2)mousePosition, phase = TouchPhase.Moved } };
+            mousePosition = new Vector3(x, y, 0);
+        }
+        /// <summary>Stand-in entry: the held touch ends during the next frame (phase Ended) and mouse button 0 is up.</summary>
+        public static void Release()
+        {
+            held = false;
+            frameTouches = new[] { new Touch { position = mousePosition, phase = TouchPhase.Ended } };
+        }
+        internal static void EndFrame()
+        {
+            keys.Clear(); buttons.Clear();
+            frameTouches = held ? new[] { new Touch { position = mousePosition, phase = TouchPhase.Stationary } } : new Touch[0];
+        }
     }
 }

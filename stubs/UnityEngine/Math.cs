@@ -1,6 +1,8 @@
 // Stand-in for Unity's math types (Vector2/3, Quaternion, Color, Rect, Bounds, Mathf, Random, Ray, Physics, input enums) written for Fenlevel's scripts.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -402,39 +404,75 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
-    /// No physics world: every query hits nothing.
+    /// Rays and spheres tested against the world bounds (Collider.bounds) of the enabled colliders of active
+    /// objects, triggers included; nearest first. As in Unity, a cast that starts inside a collider doesn't
+    /// hit it, and layer 2 (Ignore Raycast) is left out of the default layers.
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+        const int DefaultRaycastLayers = ~(1 << 2);
 
-        public static bool Raycast(Ray ray) { return false; }
-        public static bool Raycast(Ray ray, float maxDistance) { return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { hit = default(RaycastHit); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) { hit = default(RaycastHit); return false; }
-        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return new RaycastHit[0]; }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance) { hit = default(RaycastHit); return false; }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float maxDistance) { hit = default(RaycastHit); return false; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
+        public static bool Raycast(Ray ray, out RaycastHit hit) { return First(Hits(ray.origin, ray.direction, 0f, float.PositiveInfinity, DefaultRaycastLayers), out hit); }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return First(Hits(ray.origin, ray.direction, 0f, maxDistance, DefaultRaycastLayers), out hit); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return First(Hits(origin, direction, 0f, maxDistance, DefaultRaycastLayers), out hit); }
+        public static RaycastHit[] RaycastAll(Ray ray) { return Hits(ray.origin, ray.direction, 0f, float.PositiveInfinity, DefaultRaycastLayers); }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return Hits(origin, direction, 0f, maxDistance, DefaultRaycastLayers); }
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance) { return First(Hits(origin, direction, radius, maxDistance, DefaultRaycastLayers), out hit); }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        {
+            return Colliders(layerMask).Where(c =>
+            {
+                Vector3 lo = c.bounds.min, hi = c.bounds.max;
+                var nearest = new Vector3(Mathf.Clamp(position.x, lo.x, hi.x), Mathf.Clamp(position.y, lo.y, hi.y), Mathf.Clamp(position.z, lo.z, hi.z));
+                return (nearest - position).sqrMagnitude <= radius * radius;
+            }).ToArray();
+        }
+
+        static IEnumerable<Collider> Colliders(int layerMask)
+        {
+            return Engine.AllObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+        }
+
+        static bool First(RaycastHit[] hits, out RaycastHit hit)
+        {
+            hit = hits.Length > 0 ? hits[0] : default(RaycastHit);
+            return hits.Length > 0;
+        }
+
+        /// A sphere of this radius (0: a ray) moved along the direction, against each box grown by the radius.
+        static RaycastHit[] Hits(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask)
+        {
+            Vector3 d = direction.normalized;
+            var hits = new List<RaycastHit>();
+            foreach (var c in Colliders(layerMask))
+            {
+                Bounds b = c.bounds;
+                Vector3 lo = b.min - Vector3.one * radius, hi = b.max + Vector3.one * radius;
+                float enter = 0f, exit = float.PositiveInfinity;
+                bool inside = true;
+                for (int i = 0; i < 3 && enter <= exit; i++)
+                {
+                    float o = i == 0 ? origin.x : i == 1 ? origin.y : origin.z, v = i == 0 ? d.x : i == 1 ? d.y : d.z;
+                    float l = i == 0 ? lo.x : i == 1 ? lo.y : lo.z, h = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
+                    inside &= o > l && o < h;
+                    if (v == 0f) { if (o < l || o > h) enter = float.PositiveInfinity; continue; }
+                    float t1 = (l - o) / v, t2 = (h - o) / v;
+                    enter = Math.Max(enter, Math.Min(t1, t2));
+                    exit = Math.Min(exit, Math.Max(t1, t2));
+                }
+                if (inside || enter > exit || enter > maxDistance) continue;
+                Vector3 at = origin + d * enter;
+                // The point on the collider's box: for a sphere, the box's point nearest the sphere's centre.
+                var point = new Vector3(Mathf.Clamp(at.x, b.min.x, b.max.x), Mathf.Clamp(at.y, b.min.y, b.max.y), Mathf.Clamp(at.z, b.min.z, b.max.z));
+                hits.Add(new RaycastHit { point = point, distance = enter, collider = c });
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
     }
 
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
