@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Basket, NewBasket, Castle vs Castle and Spread played from their missions in the AR scene, as
-/// the start joins them: the guide's Go starts the game; hits reach it as OnTriggerEnter/Stay.
+/// the start joins them: the guide's Go starts the game; hits reach it as OnTriggerEnter/Stay,
+/// Spread's bombs as taps.
 /// </summary>
 public class BasketCastleSpreadTests : MenuTest
 {
@@ -190,38 +191,47 @@ public class BasketCastleSpreadTests : MenuTest
         Assert.Equal("Oh no, you lost. Try again!", GuideText);
     }
 
-    /// <summary>What a bomb does to the characters in its blast: each untriggered one explodes and scores.</summary>
-    static void Blast(params int[] walkers)
-    {
-        var manager = Obj("ImageTargetGame/Spread(Clone)").GetComponent<SpreadManager>();
-        foreach (int w in walkers)
-        {
-            manager.aux.transform.Find("Walker" + w).gameObject.SendMessage("Triggered");
-            manager.SumaPunt();
-        }
-        manager.bombs = 0;
-        Engine.Run(2.5f);
-    }
+    /// <summary>A tap dropping a bomb where the AR camera's ray hits (a ground point x, z is at 960 + 85·x, 540 + 85·z).</summary>
+    static void Drop(float x, float y) { Input.Tap(x, y); Engine.Frame(); }
+
+    static string Points { get { return Obj("Canvas/SpreadCanv(Clone)/Score/points").GetComponent<Text>().text; } }
 
     [Fact]
-    public void SpreadGoesToTheNextLevelAtItsMinimumAndIsWonAfterTheLast()
+    public void SpreadScoresBlastsAndChainsGoesToTheNextLevelAtItsMinimumAndIsWonAfterTheLast()
     {
         Play("SPREAD");
-        Blast(1, 2);
+        // Level 1: a bomb beside the character at x 1 catches it, whose blast catches the one at 2.5 (the
+        // blast back at it scores nothing); a bomb beside the one at x -3 catches it.
+        Drop(960, 540);
+        Drop(705, 642);
+        Engine.Run(2.2f);
+        Assert.Equal("2", Points);
+        Engine.Run(2f);
+        Assert.Equal("3", Points);
+        Engine.Run(2.3f);
         Assert.Equal("Level 2!", ScreenText);
         Engine.Run(3f);
         Assert.Equal("3", Obj("Canvas/SpreadCanv(Clone)/Score/total").GetComponent<Text>().text);
-        Blast(1, 2, 3);
+        // Level 2: one bomb starts a chain through the row of three; the other falls far from anyone.
+        Drop(662, 370);
+        Drop(1300, 880);
+        Engine.Run(8.5f);
+        Assert.Equal("3", Points);
         Engine.Run(4f);
         Assert.Equal("Well done, every level is clear!", GuideText);
     }
 
     [Fact]
-    public void SpreadIsLostBelowTheLevelsMinimum()
+    public void SpreadSpendsNoBombOffTheGroundAndIsLostBelowTheLevelsMinimum()
     {
         Play("SPREAD");
-        Blast(3);
-        Engine.Run(6f);
+        Drop(1800, 540);
+        Assert.Equal(2, Obj("ImageTargetGame/Spread(Clone)").GetComponent<SpreadManager>().bombs);
+        Drop(705, 642);
+        Drop(1300, 880);
+        Engine.Run(2.5f);
+        Assert.Equal("1", Points);
+        Engine.Run(8.5f);
         Assert.Equal("Not enough explosions. Try again!", GuideText);
     }
 }
