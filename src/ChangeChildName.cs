@@ -17,18 +17,22 @@ public class ChangeChildName : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-
-
-		childNameField = transform.Find ("Panel/chieldNameField").GetComponent<InputField> ();
-		childNameField.text = Persistent.Instance.gameData.childName;
-		// The name is saved when editing ends, not on every keystroke.
-		childNameField.onEndEdit.AddListener (a => saveChildName ());
+		if (childNameField == null) {
+			Init ();
+		}
 
 		EventServer.EndLocalizerEvent += updateField;
 	}
 
+	/// <summary>
+	/// The field with the saved name; run by Start, or first by updateField while the panel, which
+	/// starts hidden, has not started.
+	/// </summary>
 	public void Init ()
 	{
+		childNameField = transform.Find ("Panel/chieldNameField").GetComponent<InputField> ();
+		childNameField.text = Persistent.Instance.gameData.childName;
+		// The name is saved when editing ends, not on every keystroke.
 		childNameField.onEndEdit.AddListener (a => saveChildName ());
 	}
 

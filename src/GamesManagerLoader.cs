@@ -27,6 +27,8 @@ public class GamesManagerLoader : MonoBehaviour
     void OnDestroy()
     {
         Persistent.Instance.gameScene = false;
+        // The targets' content lock goes with the scene, so the next AR scene's targets are heard.
+        Persistent.Instance.dialog = false;
         if (GamesManager.Instance.assetBundle)
             GamesManager.Instance.assetBundle.Unload(true);
     }

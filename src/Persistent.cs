@@ -53,12 +53,13 @@ public class Persistent : MonoBehaviour
         // The back key leads from the other scenes (camera, web, tutorials) back to the menu.
         Action toMenu = () => SceneManager.LoadScene("Menu");
         AndroidBackButton.Instance.Init(new Dictionary<int, Action> { { 1, toMenu }, { 3, toMenu }, { 4, toMenu }, { 5, toMenu } });
+        SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Menu") StartCoroutine(InitMenu()); };
         StartCoroutine(Boot());
     }
 
     /// <summary>
     /// Saved data, register manager, links, AWS settings, connection, version config and language,
-    /// then the menu; a saved session then fetches the account data.
+    /// then the menu (set up by InitMenu); a saved session then fetches the account data.
     /// </summary>
     IEnumerator Boot()
     {
@@ -85,13 +86,23 @@ public class Persistent : MonoBehaviour
 
         yield return fenlevelLocalizer.LoadLenguage(gameData.userData.CurrentUserLanguageForLocalizations(false));
 
+        UIMenuManager = null;
         SceneManager.LoadScene("Menu");
-        yield return new WaitUntil(() => GameObject.Find("MasterCanvas") != null);
-        UIMenuManager = new UIManagerFenlevel();
-        UIMenuManager.Init();
+        yield return new WaitUntil(() => UIMenuManager != null);
 
         if (gameData.session && connected)
             registerManager.CheckUserDataServer();
+    }
+
+    /// <summary>
+    /// Every load of the Menu (the boot's, the back key's, the tutorials' end, the register
+    /// manager's) gets its UI manager set up on the new scene, once the scene's objects have started.
+    /// </summary>
+    IEnumerator InitMenu()
+    {
+        yield return null;
+        UIMenuManager = new UIManagerFenlevel();
+        UIMenuManager.Init();
     }
 
     /// <summary>Sets connected by asking the server for its root.</summary>

@@ -56,24 +56,25 @@ public class UIManagerFenlevel
 
     /// <summary>
     /// Every GameObject.Find path must match the scene hierarchy exactly; a renamed object makes
-    /// Find return null and the following .gameObject throws.
+    /// Find return null and the following .gameObject throws. The screens that start hidden are
+    /// reached through their parent's Transform.Find, which finds inactive children too.
     /// </summary>
     private void InitPanels() {
         setupButtons();
         
-        missionQRFlowFather = GameObject.Find("MasterCanvas/UIE - MissionQRFlow").gameObject;
-        unknownMissionNotAvailable = GameObject.Find("MasterCanvas/UIE - MissionQRFlow/UIE - UnknownMissionNotAvailable").gameObject;
+        missionQRFlowFather = GameObject.Find("MasterCanvas").transform.Find("UIE - MissionQRFlow").gameObject;
+        unknownMissionNotAvailable = missionQRFlowFather.transform.Find("UIE - UnknownMissionNotAvailable").gameObject;
         // The description text is reused for every unavailable-mission message, so a later call
         // without a message shows the previous text.
         QRpopupDescription = unknownMissionNotAvailable.transform.Find("Panel/Description").gameObject;
-        knownMissionReady = GameObject.Find("MasterCanvas/UIE - MissionQRFlow/UIE - MissionDownloadedPopUp").gameObject;
+        knownMissionReady = missionQRFlowFather.transform.Find("UIE - MissionDownloadedPopUp").gameObject;
 
         settingsPanel = GameObject.Find("MasterCanvas/UIE - MainMenu/UIE - Settings bar").gameObject;
         settingsPanel.GetComponent<SettingsUI>().init();
 
         loading_menu = GameObject.Find("MasterCanvas/loading_menu").gameObject;
-        loginPanel = GameObject.Find("MasterCanvas/UIE - LoginFlow").gameObject;
-        childName = GameObject.Find("MasterCanvas/UIE - UserNamePanel/Panel/chieldNameField").gameObject;
+        loginPanel = GameObject.Find("MasterCanvas").transform.Find("UIE - LoginFlow").gameObject;
+        childName = GameObject.Find("MasterCanvas").transform.Find("UIE - UserNamePanel/Panel/chieldNameField").gameObject;
         
 
         // The no-internet menu starts in the state matching the current connection, before Init
@@ -137,8 +138,8 @@ public class UIManagerFenlevel
     {
         InitPanels();
         ControlSettingsPanel().AdaptSettingsPanel();
-        resetPasswordUI = GameObject.Find("MasterCanvas/UIE - ResetPassword").GetComponent<ResetPasswordUI>();
-        childNameUI = GameObject.Find("MasterCanvas/UIE - UserNamePanel").GetComponent<ChangeChildName>();
+        resetPasswordUI = GameObject.Find("MasterCanvas").transform.Find("UIE - ResetPassword").GetComponent<ResetPasswordUI>();
+        childNameUI = GameObject.Find("MasterCanvas").transform.Find("UIE - UserNamePanel").GetComponent<ChangeChildName>();
         childNameUI.updateField();
 
         fields = new List<InputField>();

@@ -70,6 +70,7 @@ public class AccountTests : MenuTest
     [Fact]
     public void ParentalGateOpensLoginOnlyForAnAdultsBirthYear()
     {
+        Assert.Null(Find("UIE - LoginFlow"));
         var gate = Find("UIE - SecurityCode/content/securitycode").GetComponent<InputField>();
         gate.text = "2015";
         Click("UIE - SecurityCode/content/UIB - ok");
@@ -83,6 +84,8 @@ public class AccountTests : MenuTest
     [Fact]
     public void ResetPasswordRefusesABadEmailHereAndAnUnknownOneAtTheServer()
     {
+        PassGate();
+        Click("UIE - LoginFlow/content/UIB - forgot password");
         var field = Find("UIE - ResetPassword/content/EmailFieldResetPassword").GetComponent<InputField>();
         var error = Find("UIE - ResetPassword").transform.Find("content/ErrorResetPassword");
         field.text = "ben";
@@ -102,6 +105,8 @@ public class AccountTests : MenuTest
     [Fact]
     public void ChildNameIsCutToTenAndAnEmptyOneGivesTheDefault()
     {
+        SignUp("ana@example.org", "pw");
+        Click("UIE - MainMenu/UIB - child name");
         var field = Find("UIE - UserNamePanel/Panel/chieldNameField").GetComponent<InputField>();
         field.text = "Anna-Maria-Josefina";
         field.onEndEdit.Invoke(field.text);
@@ -147,7 +152,7 @@ public class AccountTests : MenuTest
         backEnd = null;
         Reboot();
         Assert.False(Persistent.connected);
-        LogIn("ana@example.org", "pw");
+        PassGate();   // its check asks for the connection
         Assert.NotNull(Find("UIE - NoInternetMessage"));
         Assert.Null(Find("UIE - LoginFlow"));
         Assert.False(Persistent.Instance.gameData.session);

@@ -72,8 +72,16 @@ public abstract class MenuTest : EngineTest
     protected static GameObject Find(string path) { return GameObject.Find("MasterCanvas/" + path); }
     protected static void Click(string path) { Find(path).GetComponent<Button>().onClick.Invoke(); Engine.Run(1f); }
 
+    /// <summary>The parental gate passed with an adult's birth year, as a user passes it to reach the log-in screen.</summary>
+    protected static void PassGate()
+    {
+        Find("UIE - SecurityCode/content/securitycode").GetComponent<InputField>().text = "1980";
+        Click("UIE - SecurityCode/content/UIB - ok");
+    }
+
     static LoginUI Fill(string email, string password)
     {
+        if (Find("UIE - LoginFlow") == null) PassGate();
         var panel = Find("UIE - LoginFlow");
         panel.transform.Find("content/emailField").GetComponent<InputField>().text = email;
         panel.transform.Find("content/passwordField").GetComponent<InputField>().text = password;

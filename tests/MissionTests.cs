@@ -66,6 +66,19 @@ public class MissionTests : MenuTest
     }
 
     [Fact]
+    public void BackFromATutorialTheMenuIsSetUpAgainAndDownloads()
+    {
+        Click("UIE - MainMenu/UIB - tutorial");
+        Input.Press(KeyCode.Escape);
+        Engine.Run(1f);
+        Assert.Null(Find("UIE - LoginFlow"));
+        Assert.Null(Find("loading_menu"));
+        Click("UIE - MainMenu/UIB - refresh");
+        Download("M001");
+        Assert.Equal("Forest", Find("UIE - MissionQRFlow/UIE - MissionDownloadedPopUp/Panel/Name").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void DeleteAfterConfirmingRemovesTheFilesAndTheRecords()
     {
         Download("M001");

@@ -12,6 +12,11 @@ namespace DoozyUI
     {
         public string elementName;
         public string elementCategory;
+
+        /// <summary>Shows this element, as a DoozyUI button of the scene does.</summary>
+        public void Show() { UIManager.ShowUiElement(elementName, elementCategory); }
+        /// <summary>Hides this element, as a DoozyUI button of the scene does.</summary>
+        public void Hide() { UIManager.HideUiElement(elementName, elementCategory); }
     }
 
     /// <summary>A MonoBehaviour in the real package; Fenlevel only calls its statics.</summary>

@@ -34,6 +34,8 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Stand-in entry: raised after a scene is built, for the start to print.</summary>
         public static event Action<Scene> Loaded;
+        /// <summary>Raised after a scene's objects have woken (Awake, OnEnable), before their Start.</summary>
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static int sceneCountInBuildSettings { get { return BuildList().Length; } }
         public static Scene GetActiveScene() { return active; }
         public static void LoadScene(string sceneName) { pending = sceneName; }
@@ -67,9 +69,10 @@ namespace UnityEngine.SceneManagement
             var objects = AssetFile.Read(file, false).Values.OfType<GameObject>().ToList();
             Loaded?.Invoke(active);
             foreach (var go in objects) Engine.AwakenTree(go);
+            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
-        internal static void Reset() { active = default(Scene); pending = null; }
+        internal static void Reset() { active = default(Scene); pending = null; sceneLoaded = null; }
     }
 }
 
