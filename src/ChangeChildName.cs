@@ -24,6 +24,12 @@ public class ChangeChildName : MonoBehaviour
 		EventServer.EndLocalizerEvent += updateField;
 	}
 
+	// The Menu is loaded again after other scenes: a panel of an old Menu stops listening.
+	void OnDestroy ()
+	{
+		EventServer.EndLocalizerEvent -= updateField;
+	}
+
 	/// <summary>
 	/// The field with the saved name; run by Start, or first by updateField while the panel, which
 	/// starts hidden, has not started.
