@@ -53,6 +53,23 @@ public class MissionTests : MenuTest
     }
 
     [Fact]
+    public void APremiumAccountDownloadsM002AndPlaysItsGame()
+    {
+        // The test's own call makes the account premium: nothing in the app or its stand-ins does.
+        Persistent.Instance.gameData.UpdateEdition("premium");
+        Download("M002");
+        Click("UIE - MissionQRFlow/UIE - MissionDownloadedPopUp/Panel/UIB - play");
+        Assert.True(Vuforia.TrackerStandIn.Report("target_game", true));
+        Engine.Run(10f);
+        GameObject.Find("Canvas/OptionButtons/ButtonOption(Clone)").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(10f);
+        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(1f);
+        Assert.Equal("M002", Persistent.Instance.Mission);
+        Assert.True(GamesManager.Instance.playing);
+    }
+
+    [Fact]
     public void TheQRFlowOpensADownloadedMissionAndRefusesAnUnknownCode()
     {
         Download("M001");
