@@ -53,6 +53,23 @@ public class MissionTests : MenuTest
     }
 
     [Fact]
+    public void APremiumAccountDownloadsM002AndPlaysItsGame()
+    {
+        // The test's own call makes the account premium: nothing in the app or its stand-ins does.
+        Persistent.Instance.gameData.UpdateEdition("premium");
+        Download("M002");
+        Click("UIE - MissionQRFlow/UIE - MissionDownloadedPopUp/Panel/UIB - play");
+        Assert.True(Vuforia.TrackerStandIn.Report("target_game", true));
+        Engine.Run(10f);
+        GameObject.Find("Canvas/OptionButtons/ButtonOption(Clone)").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(10f);
+        GameObject.Find("Canvas/Image/Buttons/ButtonGo(Clone)").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(1f);
+        Assert.Equal("M002", Persistent.Instance.Mission);
+        Assert.True(GamesManager.Instance.playing);
+    }
+
+    [Fact]
     public void TheQRFlowOpensADownloadedMissionAndRefusesAnUnknownCode()
     {
         Download("M001");
@@ -63,6 +80,19 @@ public class MissionTests : MenuTest
         scanner.onEndEdit.Invoke("M001");
         Assert.NotNull(Find("UIE - MissionQRFlow/UIE - MissionDownloadedPopUp"));
         Assert.Equal("M001", Persistent.Instance.Mission);
+    }
+
+    [Fact]
+    public void BackFromATutorialTheMenuIsSetUpAgainAndDownloads()
+    {
+        Click("UIE - MainMenu/UIB - tutorial");
+        Input.Press(KeyCode.Escape);
+        Engine.Run(1f);
+        Assert.Null(Find("UIE - LoginFlow"));
+        Assert.Null(Find("loading_menu"));
+        Click("UIE - MainMenu/UIB - refresh");
+        Download("M001");
+        Assert.Equal("Forest", Find("UIE - MissionQRFlow/UIE - MissionDownloadedPopUp/Panel/Name").GetComponent<Text>().text);
     }
 
     [Fact]
