@@ -118,15 +118,22 @@ public static class Program
                 Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
                 break;
             case "touch":
-                var other = Find(w[2])?.GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
-                if (!other.enabled) throw new Exception("the Collider at " + w[2] + " is disabled");
                 var touched = Require(w[1]);
-                touched.SendMessage("OnTriggerEnter", other);
-                // As in Unity, a collider inside a trigger also gets OnTriggerStay.
-                touched.SendMessage("OnTriggerStay", other);
-                // Two solid colliders also collide: OnCollisionEnter gets a Collision built from the other's collider.
+                var other = Require(w[2]).GetComponent<Collider>() ?? throw new Exception("no Collider at " + w[2]);
                 var own = touched.GetComponent<Collider>();
-                if (!other.isTrigger && (own == null || !own.isTrigger)) touched.SendMessage("OnCollisionEnter", new Collision(other));
+                if (!other.enabled) throw new Exception("the Collider at " + w[2] + " is disabled");
+                if (own != null && !own.enabled) throw new Exception("the Collider at " + w[1] + " is disabled");
+                // As in Unity, both objects get the contact, each with the other's Collider, and a collider inside a trigger also gets OnTriggerStay.
+                touched.SendMessage("OnTriggerEnter", other);
+                if (own != null) other.SendMessage("OnTriggerEnter", own);
+                touched.SendMessage("OnTriggerStay", other);
+                if (own != null) other.SendMessage("OnTriggerStay", own);
+                // Two solid colliders also collide: OnCollisionEnter gets a Collision built from the other's collider.
+                if (!other.isTrigger && (own == null || !own.isTrigger))
+                {
+                    touched.SendMessage("OnCollisionEnter", new Collision(other));
+                    if (own != null) other.SendMessage("OnCollisionEnter", new Collision(own));
+                }
                 break;
             case "wait":
                 Engine.Run(float.Parse(w[1]));
@@ -140,7 +147,7 @@ public static class Program
         Engine.Frame();
     }
 
-    /// <summary>The objects at a path from a root, active or not; same-named siblings all match.</summary>
+    /// <summary>The objects at a path from a root, active or not; same-named objects all match, and "Name#N" takes the Nth of them (from 1).</summary>
     static System.Collections.Generic.IEnumerable<GameObject> FindAll(string path)
     {
         var level = Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.transform.parent == null).Select(g => g.transform);
@@ -148,7 +155,10 @@ public static class Program
         for (int i = 0; i < parts.Length; i++)
         {
             string name = parts[i];
+            int hash = name.LastIndexOf('#'), nth = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
             level = level.Where(t => t.name == name).ToList();
+            if (nth > 0) level = level.Skip(nth - 1).Take(1).ToList();
             if (i < parts.Length - 1) level = level.SelectMany(t => t.Cast<Transform>()).ToList();
         }
         return level.Select(t => t.gameObject);
@@ -176,11 +186,13 @@ public static class Program
         var field = go.GetComponent<InputField>();
         if (field != null) s += " input=\"" + field.text + "\"";
         var image = go.GetComponent<Image>();
-        if (image != null) s += " sprite=" + (image.sprite ? image.sprite.name : "none") + " fill=" + image.fillAmount;
+        if (image != null) s += " sprite=" + (image.sprite ? image.sprite.name : "none") + " fill=" + image.fillAmount + " enabled=" + image.enabled;
         var button = go.GetComponent<Button>();
         if (button != null) s += " interactable=" + button.interactable;
         var slider = go.GetComponent<Slider>();
         if (slider != null) s += " slider=" + slider.value;
+        var player = go.GetComponent<MediaPlayerCtrl>();
+        if (player != null) s += " video=" + player.GetCurrentState();
         Console.WriteLine(s);
     }
 }

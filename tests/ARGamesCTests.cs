@@ -127,6 +127,23 @@ public class ARGamesCTests : MenuTest
         Assert.Equal("Oh no, no lives left. Try again!", GuideText);
     }
 
+    [Fact]
+    public void Platform3DReplayedBuildsALevelWhosePlayerRunsOnItsOwnState()
+    {
+        // The target found again starts the level anew from another copy of the bundle's scene, whose private
+        // state (the player's state table) is its own.
+        Play("PLATFORM3D");
+        Assert.True(TrackerStandIn.Report("target_game", false));
+        Engine.Run(1f);
+        Assert.True(TrackerStandIn.Report("target_game", true));
+        Engine.Run(1f);
+        Input.Press(KeyCode.RightArrow);
+        Engine.Frame();
+        Input.Press(KeyCode.RightArrow);
+        Engine.Run(0.1f);
+        Assert.True(InScene("Platform3D", "Player/RunRight").activeSelf);
+    }
+
     static void LookFrom(string target)
     {
         var camera = GamesManager.Instance.ManagerLoader.ARCamera.transform;

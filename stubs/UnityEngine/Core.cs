@@ -284,7 +284,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
-    /// <summary>Copies an object tree and its components' fields, pointing references inside the copied tree at the copies.</summary>
+    /// <summary>Copies an object tree and what the engine serializes of its components, pointing references inside the copied tree at the copies.</summary>
     static class Cloner
     {
         public static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldStays = true)
@@ -327,31 +327,63 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>
+        /// The engine's own components (UnityEngine types) keep all their state; a script's fields are copied as Unity's
+        /// serializer keeps them: public or [SerializeField] fields of serializable types, [Serializable] classes deep.
+        /// Every other field keeps the copy's own initial value.
+        /// </summary>
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+            {
+                bool engine = (t.Namespace ?? "").StartsWith("UnityEngine");
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.Name == "awoken" || f.Name == "started" || f.Name == "coroutines") continue;
-                    object v = f.GetValue(from);
-                    if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
-                    else if (v is IList list && f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
-                    {
-                        var arr = (Array)((Array)v).Clone();
-                        for (int i = 0; i < arr.Length; i++)
-                            if (arr.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) arr.SetValue(m, i);
-                        v = arr;
-                    }
-                    else if (v is IList src && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        var copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (var e in src) copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
-                        v = copy;
-                    }
-                    else if (v is UnityEngine.Events.UnityEventBase ev) { ev = (UnityEngine.Events.UnityEventBase)ev.Clone(); ev.RemapTargets(map); v = ev; }
-                    else if (v is ICloneable cl && !(v is string) && !(v is Delegate)) v = cl.Clone();
-                    f.SetValue(to, v);
+                    if (f.Name == "awoken" || f.Name == "started" || f.Name == "coroutines" || (!engine && !Serialized(f))) continue;
+                    f.SetValue(to, Copy(f.GetValue(from), map));
                 }
+            }
+        }
+
+        static bool Serialized(FieldInfo f)
+        {
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && SerializedType(f.FieldType, true);
+        }
+
+        /// <summary>Primitives, strings, enums, the engine's structs, objects, [Serializable] classes and structs, and one-level arrays and lists of these.</summary>
+        static bool SerializedType(Type t, bool list)
+        {
+            if (t.IsArray) return list && t.GetArrayRank() == 1 && SerializedType(t.GetElementType(), false);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return list && SerializedType(t.GetGenericArguments()[0], false);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(t)
+                || t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Quaternion) || t == typeof(Color) || t == typeof(Rect) || t == typeof(Bounds)
+                || (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !(t.Namespace ?? "").StartsWith("System"));
+        }
+
+        /// <summary>A field's value for the copy: references into the copied tree point at the copies; arrays, lists and [Serializable] classes are new.</summary>
+        static object Copy(object v, Dictionary<Object, Object> map)
+        {
+            if (v is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : v;
+            if (v is Array arr)
+            {
+                var copy = (Array)arr.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Copy(arr.GetValue(i), map), i);
+                return copy;
+            }
+            if (v is IList src && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (var e in src) copy.Add(Copy(e, map));
+                return copy;
+            }
+            if (v is UnityEngine.Events.UnityEventBase ev) { ev = (UnityEngine.Events.UnityEventBase)ev.Clone(); ev.RemapTargets(map); return ev; }
+            if (v is ICloneable cl && !(v is string) && !(v is Delegate)) return cl.Clone();
+            if (v == null || v.GetType().IsEnum || (v.GetType().Namespace ?? "").StartsWith("System") || !v.GetType().IsDefined(typeof(SerializableAttribute), false)) return v;
+            var deep = Activator.CreateInstance(v.GetType(), true);
+            for (Type t = v.GetType(); t != null; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Serialized(f)) f.SetValue(deep, Copy(f.GetValue(v), map));
+            return deep;
         }
     }
 }
