@@ -141,7 +141,7 @@ public class CatcherJengaShooterCLYTests : MenuTest
     }
 
     [Fact]
-    public void FilledShooterBulletsLiveTheirWholeTimeAndTheRightButtonRefills()
+    public void FilledShooterBulletsLiveTheirWholeTimeAndAimingAtTheFillerRefills()
     {
         Play("FILLEDSHOOTER");
         // A shot fired late in the pool's first bullet life time still flies its whole life time.
@@ -153,7 +153,12 @@ public class CatcherJengaShooterCLYTests : MenuTest
         Assert.Equal(3, bullets.Count);
         Engine.Run(1.5f);
         Assert.All(bullets, b => Assert.True(b.gameObject.activeSelf));
-        for (int i = 0; i < 3; i++) { Input.Press(KeyCode.Mouse1); Engine.Frame(); }
+        // The device tilts to the filler station; the screen held there refills a shot a frame after the first.
+        GamesManager.Instance.ManagerLoader.ARCamera.transform.LookAt(new Vector3(5, 0, 0));
+        Input.Hold(960, 540);
+        Engine.Run(0.15f);
+        Input.Release();
+        Engine.Frame();
         Assert.Equal(2f / 3f, bar.fillAmount, 3);
     }
 
