@@ -79,23 +79,53 @@ public class ARGamesCTests : MenuTest
         Assert.Equal("Oh no, the time ran out. Try again!", GuideText);
     }
 
-    [Fact]
-    public void Builder3DLocksOnlyTheRightPieceInASpotAndLevel2StartsWithItsTimer()
+    /// <summary>
+    /// The device carries a piece with Builder3D's catcher, as the start's camera, press and release
+    /// do: over the piece on the floor at x = from (the camera 10 above, looking down), the screen
+    /// held, over x = to, the screen let go. Returns the piece's position.
+    /// </summary>
+    static Vector3 Carry(float from, float to)
     {
+        var camera = GamesManager.Instance.ManagerLoader.ARCamera.transform;
+        camera.position = new Vector3(from, 10, 0);
+        camera.LookAt(new Vector3(from, 0, 0));
+        Input.Hold(960, 540);
+        Engine.Run(0.1f);
+        var held = GamesManager.Instance.GetCurrentGame<Builder3DGame>().gameController.catcherController.pointedObject;
+        camera.position = new Vector3(to, 10, 0);
+        camera.LookAt(new Vector3(to, 0, 0));
+        Engine.Frame();
+        Input.Release();
+        Engine.Run(0.1f);
+        return held.transform.position;
+    }
+
+    [Fact]
+    public void Builder3DCarriesEachPieceToItsSpotWhichLocksOnlyTheRightOne()
+    {
+        // The pieces appear at x=-2, the spots are at x=2. The engine stand-in detects no contacts, so a
+        // spot's trigger contact (Touch) is sent once the catcher has put the piece inside it.
         Play("BUILDER3D");
+        Assert.True(Carry(-2, 2) == new Vector3(2, 0.5f, 0));
         Touch("Builder3D", "Spot1", "Base(Clone)");
         Engine.Run(2.5f);
         Assert.Equal(1, Level);
         Assert.True(GameObject.Find("Canvas/Builder3DCanv(Clone)/TimerUI/Fill").GetComponent<Image>().fillAmount > 0.9f);
         Engine.Run(0.6f);
-        // The roof in the base's spot does not count, nor is it locked.
+        // The base, caught first, is put aside; the roof in the base's spot does not count, nor is it locked.
+        Carry(-2, 0);
+        Carry(-2, 2);
         Touch("Builder3D", "Spot1", "Roof(Clone)");
         Assert.False(InScene("Builder3D", "Roof(Clone)").GetComponent<Builder3DCatchable>().IsReady());
-        Touch("Builder3D", "Spot2", "Roof(Clone)");
-        Engine.Run(2f);
-        Assert.Equal(1, Level);
+        // The roof is taken out, the base goes in and is locked: it can't be caught again.
+        Carry(2, -2);
+        Carry(0, 2);
         Touch("Builder3D", "Spot1", "Base(Clone)");
-        Assert.True(InScene("Builder3D", "Base(Clone)").GetComponent<Builder3DCatchable>().IsReady());
+        Assert.True(Carry(2, 0) == new Vector3(2, 0.5f, 0));
+        Assert.Equal(1, Level);
+        // The roof lands on the base, in its spot.
+        Assert.True(Carry(-2, 2) == new Vector3(2, 1.5f, 0));
+        Touch("Builder3D", "Spot2", "Roof(Clone)");
         Engine.Run(6f);
         Assert.Equal("Well done, you built it!", GuideText);
     }
