@@ -101,17 +101,24 @@ public class ARGamesCTests : MenuTest
     }
 
     [Fact]
-    public void Platform3DTurnsTheTerrainEachTimeOutCostsALifeALifeUpAddsOneAndTheGoalWins()
+    public void Platform3DJumpLandsTheArrowsTurnTheTerrainEachTimeOutCostsALifeALifeUpAddsOneAndTheGoalWins()
     {
         Play("PLATFORM3D");
         var lives = GameObject.Find("Canvas/Platform3DCanv(Clone)/LifesCounter/Text").GetComponent<Text>();
         var terrain = InScene("Platform3D", "Terrain").transform;
+        // A touch held on the right half jumps; released, the player lands and runs by the arrows.
+        Input.Hold(1500, 540);
+        Engine.Run(0.3f);
+        Assert.Equal(50f, InScene("Platform3D", "Player").GetComponent<Rigidbody>().velocity.y);
+        Input.Release();
+        Engine.Run(0.3f);
         for (int frame = 0; frame < 4; frame++)
         {
             Input.Press(KeyCode.LeftArrow);
             Engine.Frame();
         }
         Assert.InRange(terrain.eulerAngles.y, 350f, 359.9f);
+        Assert.True(InScene("Platform3D", "Player/RunLeft").activeSelf);
         Touch("Platform3D", "Terrain/Life", "Player");
         Assert.Equal("3", lives.text);
         Engine.Run(8f);
