@@ -214,6 +214,7 @@ public static class Program
         if (button != null) s += " interactable=" + button.interactable;
         var slider = go.GetComponent<Slider>();
         if (slider != null) s += " slider=" + slider.value;
+        if (go.GetComponent<Collider>() != null) s += " position=" + go.transform.position;
         Console.WriteLine(s);
     }
 }

@@ -32,9 +32,13 @@ public class CarryLandRunGamesTests : MenuTest
     }
 
     [Fact]
-    public void ThirdPersonLevelIsClearedByRightDeliveriesOnlyAndItsTextShowsBeforeLevelTwo()
+    public void ThirdPersonWalksToATapAndItsLevelIsClearedByRightDeliveriesOnlyAndItsTextShowsBeforeLevelTwo()
     {
         Play("THIRDPERSON");
+        // A tap on delivery point 1 (at -2,0,0, seen from the AR camera) walks the player there.
+        Input.Tap(773, 540);
+        Engine.Run(5f);
+        Assert.True(Vector3.Distance(GameObject.Find(TP + "Player").transform.position, GameObject.Find(TP + "1(Clone)/Cylinder06").transform.position) < 0.2f);
         Touch(TP + "Player", "ImageTargetGame/1_1(Clone)");
         Touch(TP + "Player", TP + "3(Clone)/Cylinder06");
         Assert.Equal("Nok", GameObject.Find("Canvas/third(Clone)/Ok").GetComponent<Image>().sprite.name);
