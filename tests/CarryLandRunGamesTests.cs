@@ -64,16 +64,20 @@ public class CarryLandRunGamesTests : MenuTest
     const string NT = "ImageTargetGame/NewThirdPersonObj(Clone)/NewThirdPersonScene1(Clone)(Clone)/";
 
     [Fact]
-    public void NewThirdPersonAcceptsOnlyTheRightContainerAndALastDeliveryDuringTheTimeoutWaitAdvancesOneLevel()
+    public void NewThirdPersonWalksToATapAcceptsOnlyTheRightContainerAndALastDeliveryDuringTheTimeoutWaitAdvancesOneLevel()
     {
         Play("NEWTHIRDPERSON");
+        // A tap on the paper container (at -2,0,2, seen from the AR camera) walks the player there.
+        Input.Tap(773, 727);
+        Engine.Run(2.5f);
+        Assert.True(Vector3.Distance(GameObject.Find(NT + "Player").transform.position, GameObject.Find(NT + "paper").transform.position) < 0.3f);
         Touch(NT + "Player", NT + "news(Clone)");
         Touch(NT + "Player", NT + "glass");
         Assert.Equal("0", Text("Canvas/NewThirdPersonCanv(Clone)/CounterPoints/current"));
         Touch(NT + "Player", NT + "paper");
         Assert.Equal("1", Text("Canvas/NewThirdPersonCanv(Clone)/CounterPoints/current"));
         Touch(NT + "Player", NT + "jar(Clone)");
-        Engine.Run(28f);
+        Engine.Run(25.5f);
         Touch(NT + "Player", NT + "glass", 8f);
         var data = GamesManager.Instance.GetGameData<NewThirdPersonGameData>();
         Assert.True(GamesManager.Instance.playing);
