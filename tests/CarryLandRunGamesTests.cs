@@ -35,10 +35,10 @@ public class CarryLandRunGamesTests : MenuTest
     public void ThirdPersonWalksToATapAndItsLevelIsClearedByRightDeliveriesOnlyAndItsTextShowsBeforeLevelTwo()
     {
         Play("THIRDPERSON");
-        // A tap on delivery point 1 (at -2,0,0, seen from the AR camera) walks the player there.
-        Input.Tap(773, 540);
+        // A tap on the ground at 0,0,2 (seen from the AR camera) walks the player there.
+        Input.Tap(960, 727);
         Engine.Run(5f);
-        Assert.True(Vector3.Distance(GameObject.Find(TP + "Player").transform.position, GameObject.Find(TP + "1(Clone)/Cylinder06").transform.position) < 0.2f);
+        Assert.True(Vector3.Distance(GameObject.Find(TP + "Player").transform.position, new Vector3(0, 0, 2)) < 0.1f);
         Touch(TP + "Player", "ImageTargetGame/1_1(Clone)");
         Touch(TP + "Player", TP + "3(Clone)/Cylinder06");
         Assert.Equal("Nok", GameObject.Find("Canvas/third(Clone)/Ok").GetComponent<Image>().sprite.name);
@@ -67,10 +67,10 @@ public class CarryLandRunGamesTests : MenuTest
     public void NewThirdPersonWalksToATapAcceptsOnlyTheRightContainerAndALastDeliveryDuringTheTimeoutWaitAdvancesOneLevel()
     {
         Play("NEWTHIRDPERSON");
-        // A tap on the paper container (at -2,0,2, seen from the AR camera) walks the player there.
-        Input.Tap(773, 727);
+        // A tap on the ground at 0,0,2 (seen from the AR camera) walks the player there.
+        Input.Tap(960, 727);
         Engine.Run(2.5f);
-        Assert.True(Vector3.Distance(GameObject.Find(NT + "Player").transform.position, GameObject.Find(NT + "paper").transform.position) < 0.3f);
+        Assert.True(Vector3.Distance(GameObject.Find(NT + "Player").transform.position, new Vector3(0, 0, 2)) < 0.1f);
         Touch(NT + "Player", NT + "news(Clone)");
         Touch(NT + "Player", NT + "glass");
         Assert.Equal("0", Text("Canvas/NewThirdPersonCanv(Clone)/CounterPoints/current"));
