@@ -123,14 +123,23 @@ public class CarryLandRunGamesTests : MenuTest
     const string RV = "Canvas/ScrollerGameVertical(Clone)/";
 
     [Fact]
-    public void RunnerScoresItemsOnceFloorsAtZeroSellsPartsAndLaunchesByTheirTiers()
+    public void RunnerIsSteeredByAMovingTouchScoresItemsOnceFloorsAtZeroSellsPartsAndLaunchesByTheirTiers()
     {
         Play("RUNNER");
         var game = GamesManager.Instance.GetCurrentGame<RunnerGame>();
         var ship = game.GetGameCanv().GetComponentInChildren<ControllerScr>(true);
         var scroller = GameObject.Find(RV + "BckGnd").GetComponent<Done_BGScroller>();
-        ship.ignition();
+        var ignition = GameObject.Find(RV + "Panel(Clone)/Ignició").GetComponent<Button>();
+        ignition.onClick.Invoke();
         Assert.Equal(3500, scroller.getSpeed());
+        // A held touch moving up steers the ship up; held still, it stays.
+        Input.Hold(960, 300);
+        Engine.Frame();
+        Input.Move(960, 400);
+        Engine.Run(0.2f);
+        Input.Release();
+        Engine.Frame();
+        Assert.Equal(10f, ship.transform.localPosition.y);
         var rock = Object.Instantiate(GamesManager.Instance.assetBundle.LoadAsset<GameObject>("rock"), game.GetGameCanv().transform);
         rock.AddComponent<items>();
         ship.SendMessage("OnTriggerEnter", rock.GetComponent<Collider>());
@@ -141,7 +150,7 @@ public class CarryLandRunGamesTests : MenuTest
         GameObject.Find(RV + "Panel(Clone)/Motor1/motor1").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("50", Text(RV + "Stars"));
         Assert.True(GameObject.Find(RV + "Panel(Clone)/Motor1/Panel/bought").activeSelf);
-        ship.ignition();
+        ignition.onClick.Invoke();
         Assert.Equal(5500, scroller.getSpeed());
     }
 
