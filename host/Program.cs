@@ -226,6 +226,7 @@ public static class Program
         if (slider != null) s += " slider=" + slider.value;
         var player = go.GetComponent<MediaPlayerCtrl>();
         if (player != null) s += " video=" + player.GetCurrentState();
+        if (go.GetComponent<Collider>() != null) s += " position=" + go.transform.position;
         Console.WriteLine(s);
     }
 }

@@ -32,9 +32,13 @@ public class CarryLandRunGamesTests : MenuTest
     }
 
     [Fact]
-    public void ThirdPersonLevelIsClearedByRightDeliveriesOnlyAndItsTextShowsBeforeLevelTwo()
+    public void ThirdPersonWalksToATapAndItsLevelIsClearedByRightDeliveriesOnlyAndItsTextShowsBeforeLevelTwo()
     {
         Play("THIRDPERSON");
+        // A tap on the ground at 0,0,2 (seen from the AR camera) walks the player there.
+        Input.Tap(960, 727);
+        Engine.Run(5f);
+        Assert.True(Vector3.Distance(GameObject.Find(TP + "Player").transform.position, new Vector3(0, 0, 2)) < 0.1f);
         Touch(TP + "Player", "ImageTargetGame/1_1(Clone)");
         Touch(TP + "Player", TP + "3(Clone)/Cylinder06");
         Assert.Equal("Nok", GameObject.Find("Canvas/third(Clone)/Ok").GetComponent<Image>().sprite.name);
@@ -60,16 +64,20 @@ public class CarryLandRunGamesTests : MenuTest
     const string NT = "ImageTargetGame/NewThirdPersonObj(Clone)/NewThirdPersonScene1(Clone)(Clone)/";
 
     [Fact]
-    public void NewThirdPersonAcceptsOnlyTheRightContainerAndALastDeliveryDuringTheTimeoutWaitAdvancesOneLevel()
+    public void NewThirdPersonWalksToATapAcceptsOnlyTheRightContainerAndALastDeliveryDuringTheTimeoutWaitAdvancesOneLevel()
     {
         Play("NEWTHIRDPERSON");
+        // A tap on the ground at 0,0,2 (seen from the AR camera) walks the player there.
+        Input.Tap(960, 727);
+        Engine.Run(2.5f);
+        Assert.True(Vector3.Distance(GameObject.Find(NT + "Player").transform.position, new Vector3(0, 0, 2)) < 0.1f);
         Touch(NT + "Player", NT + "news(Clone)");
         Touch(NT + "Player", NT + "glass");
         Assert.Equal("0", Text("Canvas/NewThirdPersonCanv(Clone)/CounterPoints/current"));
         Touch(NT + "Player", NT + "paper");
         Assert.Equal("1", Text("Canvas/NewThirdPersonCanv(Clone)/CounterPoints/current"));
         Touch(NT + "Player", NT + "jar(Clone)");
-        Engine.Run(28f);
+        Engine.Run(25.5f);
         Touch(NT + "Player", NT + "glass", 8f);
         var data = GamesManager.Instance.GetGameData<NewThirdPersonGameData>();
         Assert.True(GamesManager.Instance.playing);
@@ -115,14 +123,23 @@ public class CarryLandRunGamesTests : MenuTest
     const string RV = "Canvas/ScrollerGameVertical(Clone)/";
 
     [Fact]
-    public void RunnerScoresItemsOnceFloorsAtZeroSellsPartsAndLaunchesByTheirTiers()
+    public void RunnerIsSteeredByAMovingTouchScoresItemsOnceFloorsAtZeroSellsPartsAndLaunchesByTheirTiers()
     {
         Play("RUNNER");
         var game = GamesManager.Instance.GetCurrentGame<RunnerGame>();
         var ship = game.GetGameCanv().GetComponentInChildren<ControllerScr>(true);
         var scroller = GameObject.Find(RV + "BckGnd").GetComponent<Done_BGScroller>();
-        ship.ignition();
+        var ignition = GameObject.Find(RV + "Panel(Clone)/Ignició").GetComponent<Button>();
+        ignition.onClick.Invoke();
         Assert.Equal(3500, scroller.getSpeed());
+        // A held touch moving up steers the ship up; held still, it stays.
+        Input.Hold(960, 300);
+        Engine.Frame();
+        Input.Move(960, 400);
+        Engine.Run(0.2f);
+        Input.Release();
+        Engine.Frame();
+        Assert.Equal(10f, ship.transform.localPosition.y);
         var rock = Object.Instantiate(GamesManager.Instance.assetBundle.LoadAsset<GameObject>("rock"), game.GetGameCanv().transform);
         rock.AddComponent<items>();
         ship.SendMessage("OnTriggerEnter", rock.GetComponent<Collider>());
@@ -133,7 +150,7 @@ public class CarryLandRunGamesTests : MenuTest
         GameObject.Find(RV + "Panel(Clone)/Motor1/motor1").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("50", Text(RV + "Stars"));
         Assert.True(GameObject.Find(RV + "Panel(Clone)/Motor1/Panel/bought").activeSelf);
-        ship.ignition();
+        ignition.onClick.Invoke();
         Assert.Equal(5500, scroller.getSpeed());
     }
 
