@@ -64,13 +64,11 @@ namespace Amazon.Runtime
     {
         public AmazonServiceResult(TRequest request, TResponse response, Exception exception, object state)
         {
-            Request = request;
             Response = response;
             Exception = exception;
             this.state = state;
         }
 
-        public TRequest Request { get; internal set; }
         public TResponse Response { get; internal set; }
         public Exception Exception { get; internal set; }
         public object state { get; internal set; }
@@ -82,15 +80,8 @@ namespace Amazon.Runtime
 
     public abstract class AmazonServiceClient : IDisposable
     {
-        protected AmazonServiceClient(AWSCredentials credentials, RegionEndpoint region)
-        {
-            Credentials = credentials;
-            Region = region;
-        }
-
-        /// <summary>May be null: AuthManager builds the client without credentials when its settings are empty.</summary>
-        protected AWSCredentials Credentials { get; private set; }
-        protected RegionEndpoint Region { get; private set; }
+        /// <summary>The credentials may be null: AuthManager builds the client without them when its settings are empty.</summary>
+        protected AmazonServiceClient(AWSCredentials credentials, RegionEndpoint region) { }
 
         public virtual void Dispose() { }
     }
@@ -98,17 +89,10 @@ namespace Amazon.Runtime
 
 namespace Amazon.CognitoIdentity
 {
-    /// <summary>Kept only; nothing is fetched from Cognito.</summary>
+    /// <summary>Nothing is fetched from Cognito.</summary>
     public class CognitoAWSCredentials : RefreshingAWSCredentials
     {
-        public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region)
-        {
-            IdentityPoolId = identityPoolId;
-            Region = region;
-        }
-
-        public string IdentityPoolId { get; private set; }
-        public RegionEndpoint Region { get; private set; }
+        public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region) { }
     }
 }
 
@@ -155,7 +139,6 @@ namespace Amazon.Lambda
                     using (var content = new StringContent(request.Payload ?? string.Empty, Encoding.UTF8, "application/json"))
                     using (var reply = await http.PostAsync(url, content).ConfigureAwait(false))
                     {
-                        response.StatusCode = (int)reply.StatusCode;
                         response.Payload = new MemoryStream(await reply.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
                         IEnumerable<string> values;
                         if (reply.Headers.TryGetValues("X-Amz-Function-Error", out values))
@@ -186,6 +169,5 @@ namespace Amazon.Lambda.Model
     {
         public MemoryStream Payload { get; set; }
         public string FunctionError { get; set; }
-        public int StatusCode { get; set; }
     }
 }

@@ -3,5 +3,5 @@
 // Fenlevel, not the maker's code.
 namespace BestHTTP.Authentication
 {
-    public enum AuthenticationTypes { Unknown, Basic, Digest }
+    public enum AuthenticationTypes { Unknown }
 }

@@ -8,7 +8,7 @@ using UnityEngine.Events;
 
 public class MediaPlayerCtrl : MonoBehaviour
 {
-    public enum MEDIAPLAYER_STATE { NOT_READY, READY, END, PLAYING, PAUSED, STOPPED, ERROR }
+    public enum MEDIAPLAYER_STATE { NOT_READY, READY, END, PLAYING, PAUSED }
 
     public bool m_bAutoPlay;
     public bool m_bLoop;
@@ -30,7 +30,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 
     public void Play() { state = MEDIAPLAYER_STATE.PLAYING; }
     public void Pause() { state = MEDIAPLAYER_STATE.PAUSED; }
-    public void Stop() { state = MEDIAPLAYER_STATE.STOPPED; }
     public MEDIAPLAYER_STATE GetCurrentState() { return state; }
 
     void Update()

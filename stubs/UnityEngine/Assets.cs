@@ -17,14 +17,12 @@ using System.Reflection;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
@@ -36,7 +34,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> Loaded;
         /// <summary>Raised after a scene's objects have woken (Awake, OnEnable), before their Start.</summary>
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings { get { return BuildList().Length; } }
         public static Scene GetActiveScene() { return active; }
         public static void LoadScene(string sceneName) { pending = sceneName; }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { pending = sceneName; }
@@ -46,8 +43,6 @@ namespace UnityEngine.SceneManagement
             if (sceneBuildIndex < 0 || sceneBuildIndex >= list.Length) Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded");
             else pending = list[sceneBuildIndex];
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { LoadScene(sceneBuildIndex); return new AsyncOperation(); }
 
         static string[] BuildList()
         {
@@ -65,7 +60,6 @@ namespace UnityEngine.SceneManagement
             if (!File.Exists(file)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded"); return; }
             foreach (var root in Engine.roots.Where(r => !r.keepOnLoad).ToList()) Engine.DestroyNow(root);
             active = new Scene { name = sceneName, buildIndex = Array.IndexOf(BuildList(), sceneName) };
-            Time.LevelLoaded();
             var objects = AssetFile.Read(file, false).Values.OfType<GameObject>().ToList();
             Loaded?.Invoke(active);
             foreach (var go in objects) Engine.AwakenTree(go);
@@ -83,7 +77,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     public static class Resources
@@ -117,18 +110,12 @@ namespace UnityEngine
             if (typeof(T) == typeof(GameObject)) return objects.Cast<T>().ToArray();
             return objects.SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
         internal static void ClearCache() { cache.Clear(); }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
-    }
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
     }
 
     /// <summary>A mission's `.game` file: a list of named assets in the scene-list format.</summary>
@@ -141,19 +128,12 @@ namespace UnityEngine
             if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
             return new AssetBundle { name = Path.GetFileName(path), assets = AssetFile.Read(path, true) };
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
-
-        public bool Contains(string name) { return assets.ContainsKey(name); }
-        public string[] GetAllAssetNames() { return assets.Keys.ToArray(); }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)
         {
             return assets.TryGetValue(name, out Object a) && type.IsInstanceOfType(a) ? a : null;
         }
-        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name) }; }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get { return constraintFlags; } set { constraintFlags = value; } }
         public bool freezeRotation
         {
@@ -27,15 +26,8 @@ namespace UnityEngine
                 else constraintFlags &= ~RigidbodyConstraints.FreezeRotation;
             }
         }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
-        bool sleeping;
-        public void WakeUp() { sleeping = false; }
-        public void Sleep() { sleeping = true; }
-        public bool IsSleeping() { return sleeping; }
+        public void WakeUp() { }
 
         const float FixedStep = 0.02f;   // Unity's default fixed time step: a continuous force acts over one step
         static Vector3 Change(Vector3 v, ForceMode mode, float mass)
@@ -49,11 +41,9 @@ namespace UnityEngine
             }
         }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
-            sleeping = false;
             velocity += Change(force, mode, mass);
         }
         public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
@@ -61,7 +51,6 @@ namespace UnityEngine
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             if (isKinematic) return;
-            sleeping = false;
             angularVelocity += Change(torque, mode, mass);
         }
     }
@@ -70,7 +59,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         /// World-space box around the collider; a plain Collider is a point at its transform.
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -120,13 +108,9 @@ namespace UnityEngine
     /// What OnCollisionEnter gets; the start builds it from the other object's collider.
     public class Collision
     {
-        public Collision() { }
         public Collision(Collider other) { collider = other; }
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     // ---- rendering ----
@@ -146,15 +130,12 @@ namespace UnityEngine
     {
         internal Component instancedFor;   // the renderer whose own copy this is
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             name = source.name; shader = source.shader; color = source.color;
         }
         public Color color { get; set; } = Color.white;
         public Shader shader { get; set; }
-        public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
-        public Color GetColor(string property) { return property == "_Color" ? color : Color.white; }
     }
 
     public class Sprite : Object { }
@@ -170,7 +151,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh shared;
-        public Mesh sharedMesh { get { return shared; } set { shared = value; } }
         /// Reading mesh gives this filter its own copy, as Unity does.
         public Mesh mesh
         {
@@ -188,7 +168,6 @@ namespace UnityEngine
     {
         Material[] shared = new Material[0];
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         Material Own(int i)
         {
@@ -225,30 +204,22 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
     }
 
     public class ParticleSystem : Component
     {
-        bool playing, paused;
+        bool playing;
         float startTime;
         /// Set by the scene; a looping system plays until stopped, another one for duration seconds.
         internal bool loop = true;
         internal float duration = 5f;
 
-        public bool isPlaying { get { return playing && !paused && (loop || Time.time - startTime < duration); } }
-        public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !isPlaying && !paused; } }
+        public bool isPlaying { get { return playing && (loop || Time.time - startTime < duration); } }
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
@@ -258,23 +229,17 @@ namespace UnityEngine
         {
             foreach (var p in Systems(withChildren))
             {
-                if (!p.isPlaying || p.paused) { if (!p.paused) p.startTime = Time.time; p.playing = true; p.paused = false; }
+                if (!p.isPlaying) { p.startTime = Time.time; p.playing = true; }
             }
         }
         public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) { p.playing = false; p.paused = false; } }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { foreach (var p in Systems(withChildren)) if (p.playing) p.paused = true; }
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
+        public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) p.playing = false; }
     }
 
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public int pixelWidth { get { return Screen.width; } }
@@ -310,18 +275,14 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; internal set; }
-        public int frequency { get; internal set; } = 44100;
-        public int channels { get; internal set; } = 1;
-        public int samples { get { return (int)(length * frequency); } }
     }
 
     public class AudioSource : Behaviour
     {
-        bool playing, paused;
-        float startTime, pausedAt;
+        bool playing;
+        float startTime;
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1f;
-        public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -331,7 +292,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!playing || paused || clip == null) return false;
+                if (!playing || clip == null) return false;
                 float elapsed = (Time.time - startTime) * Math.Abs(pitch);
                 return loop || elapsed <= 0f || elapsed < clip.length;
             }
@@ -340,28 +301,19 @@ namespace UnityEngine
         {
             get
             {
-                if (!isPlaying || clip == null || clip.length <= 0f) return paused ? pausedAt : 0f;
+                if (!isPlaying || clip == null || clip.length <= 0f) return 0f;
                 float t = (Time.time - startTime) * Math.Abs(pitch);
                 return loop ? t % clip.length : t;
             }
         }
-        public void Play() { if (clip == null) return; playing = true; paused = false; startTime = Time.time; }
-        public void Stop() { playing = false; paused = false; }
-        public void Pause() { if (isPlaying) { pausedAt = time; paused = true; } }
-        public void UnPause() { if (paused) { paused = false; startTime = Time.time - pausedAt / Math.Max(Math.Abs(pitch), 1e-6f); } }
+        public void Play() { if (clip == null) return; playing = true; startTime = Time.time; }
+        public void Stop() { playing = false; }
     }
 
     // ---- animation ----
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-
     public class AnimatorControllerParameter
     {
         public string name { get; set; }
-        public AnimatorControllerParameterType type { get; set; } = AnimatorControllerParameterType.Bool;
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
-        public int nameHash { get { return Animator.StringToHash(name); } }
     }
 
     /// A controller as the scene names it: its parameters and its states (name, length in seconds), the first state being the default one.
@@ -373,17 +325,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string stateName;
-        internal float stateLength, stateTime;
-        public bool IsName(string name) { return name == stateName || name == "Base Layer." + stateName; }
-        public bool IsTag(string tag) { return false; }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + stateName); } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName); } }
-        public int nameHash { get { return fullPathHash; } }
+        internal float stateLength;
         public float length { get { return stateLength; } }
-        public float normalizedTime { get { return stateLength > 0f ? stateTime / stateLength : 0f; } }
         public float speed { get { return 1f; } }
-        public bool loop { get { return false; } }
     }
 
     public class Animator : Behaviour
@@ -399,10 +343,7 @@ namespace UnityEngine
         RuntimeAnimatorController controller;
         Values values = new Values();
         string stateName;
-        float stateStart;
 
-        public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get { return controller; }
@@ -411,44 +352,20 @@ namespace UnityEngine
                 controller = value;
                 values = new Values();
                 stateName = value != null && value.states.Count > 0 ? value.states[0].Key : null;
-                stateStart = Time.time;
             }
         }
         public AnimatorControllerParameter[] parameters
         {
             get { return controller == null ? new AnimatorControllerParameter[0] : controller.parameterList.ToArray(); }
         }
-        public int parameterCount { get { return parameters.Length; } }
-
-        object Default(string name)
-        {
-            var p = controller?.parameterList.FirstOrDefault(x => x.name == name);
-            if (p == null) return null;
-            switch (p.type)
-            {
-                case AnimatorControllerParameterType.Float: return p.defaultFloat;
-                case AnimatorControllerParameterType.Int: return p.defaultInt;
-                default: return p.defaultBool;
-            }
-        }
-        T Get<T>(string name) { return values.TryGetValue(name, out object v) || (v = Default(name)) != null ? (T)Convert.ChangeType(v, typeof(T)) : default(T); }
 
         public void SetBool(string name, bool value) { values[name] = value; }
-        public bool GetBool(string name) { return Get<bool>(name); }
-        public void SetFloat(string name, float value) { values[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
-        public void SetInteger(string name, int value) { values[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
-        public void SetTrigger(string name) { values[name] = true; }
-        public void ResetTrigger(string name) { values[name] = false; }
 
         public void Play(string name) { Play(name, -1, float.NegativeInfinity); }
         public void Play(string name, int layer) { Play(name, layer, float.NegativeInfinity); }
         public void Play(string name, int layer, float normalizedTime)
         {
             stateName = name ?? CurrentState();
-            stateStart = Time.time;
-            if (normalizedTime > 0f && !float.IsInfinity(normalizedTime)) stateStart -= normalizedTime * StateLength();
         }
         /// An unknown hash (0 included) restarts the current state.
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
@@ -471,7 +388,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (controller == null) return default(AnimatorStateInfo);
-            return new AnimatorStateInfo { stateName = CurrentState(), stateLength = StateLength(), stateTime = (Time.time - stateStart) * speed };
+            return new AnimatorStateInfo { stateLength = StateLength() };
         }
 
         /// CRC-32 of the name, as Unity's hashes are.

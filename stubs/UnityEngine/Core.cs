@@ -17,7 +17,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return id; }
@@ -51,7 +50,6 @@ namespace UnityEngine
             if (t <= 0f) Engine.destroyQueue.Add(obj);
             else Engine.Schedule(Time.time + t, () => Destroy(obj));
         }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -74,12 +72,8 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
         public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
     }
 
@@ -97,7 +91,6 @@ namespace UnityEngine
                     mb.Call(value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && owner != null && owner.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -112,16 +105,7 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.Routine == routine).ToList()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) c.Stop(); }
-        public void Invoke(string methodName, float time) { Engine.Schedule(Time.time + time, () => { if (this) Call(methodName); }); }
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary>Calls a message method by name, private ones too, as Unity does.</summary>
         internal bool Call(string method, object arg = null)
@@ -179,7 +163,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string t) { return tag == t; }
         internal void SetActiveQuiet(bool value) { active = value; }
 
         public void SetActive(bool value)
@@ -219,7 +202,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -242,10 +224,6 @@ namespace UnityEngine
             foreach (var mb in components.OfType<MonoBehaviour>().ToList())
                 if (!mb.destroyed) mb.Call(methodName, value);
         }
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (var t in tr.SelfAndDescendants().ToList()) t.gameObject.SendMessage(methodName, value);
-        }
 
         /// <summary>A path "a/b" is looked up from a root object; a plain name anywhere. Active objects only.</summary>
         public static GameObject Find(string name)
@@ -264,8 +242,6 @@ namespace UnityEngine
             }
             return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
@@ -278,11 +254,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     /// <summary>Copies an object tree and what the engine serializes of its components, pointing references inside the copied tree at the copies.</summary>
     static class Cloner

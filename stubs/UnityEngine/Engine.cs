@@ -185,14 +185,7 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float seconds) { until = Time.time + seconds; }
-        public override bool keepWaiting { get { return Time.time < until; } }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
@@ -209,8 +202,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>A running coroutine: nested IEnumerators run inside it; it resumes when what it waits on is done.</summary>
@@ -276,31 +267,22 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get { return deltaTime; } set { } }
         public static float timeScale { get; set; } = 1f;
-        public static float realtimeSinceStartup { get { return time; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
-        static float levelLoadTime;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             frameCount++;
         }
-        internal static void LevelLoaded() { levelLoadTime = time; }
-        internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; levelLoadTime = 0; }
+        internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     /// <summary>Input state for one frame; the start sets it (Press, Tap, Hold) and it clears at the end of the frame, but for a held touch.</summary>
@@ -314,17 +296,13 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return buttons.Contains(button) || (button == 0 && held); }
         public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { return false; }
         public static int touchCount { get { return frameTouches.Length; } }
         public static Touch[] touches { get { return frameTouches; } }
-        public static Touch GetTouch(int index) { return frameTouches[index]; }
-        public static bool anyKeyDown { get { return keys.Count > 0 || buttons.Count > 0; } }
 
-        /// <summary>Stand-in entry: the key is down during the next frame; Mouse0..Mouse6 are the mouse buttons, as in Unity.</summary>
-        public static void Press(KeyCode key) { keys.Add(key); if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6) buttons.Add(key - KeyCode.Mouse0); }
+        /// <summary>Stand-in entry: the key is down during the next frame; Mouse0 and Mouse1 are the mouse buttons, as in Unity.</summary>
+        public static void Press(KeyCode key) { keys.Add(key); if (key >= KeyCode.Mouse0 && key <= KeyCode.Mouse1) buttons.Add(key - KeyCode.Mouse0); }
         /// <summary>Stand-in entry: a click and a touch at this screen point during the next frame.</summary>
         public static void Tap(float x, float y)
         {

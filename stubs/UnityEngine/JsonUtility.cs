@@ -27,7 +27,6 @@ namespace UnityEngine
             Fill(obj, JsonNode.Parse(json).AsObject());
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) { Fill(objectToOverwrite, JsonNode.Parse(json).AsObject()); }
 
         static IEnumerable<FieldInfo> Fields(Type type)
         {

@@ -11,31 +11,19 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, Android, IPhonePlayer, LinuxPlayer }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "fenlevel-data");
         public static string streamingAssetsPath { get; set; } = "src/Assets/StreamingAssets";
-        public static string dataPath { get; set; } = "src/Assets";
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static string version { get; set; } = "1.0";
-        public static int targetFrameRate { get; set; }
         /// <summary>Stand-in entry: set when the app asks to quit.</summary>
         public static bool quitRequested { get; set; }
 
         public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
         public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
-        public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
         public static void Quit() { quitRequested = true; Console.WriteLine("quit"); }
-        public static void OpenURL(string url) { Console.WriteLine("open url " + url); }
         public static void CaptureScreenshot(string filename) { Console.WriteLine("screenshot " + filename); }
     }
 
@@ -50,16 +38,12 @@ namespace UnityEngine
             Console.WriteLine("Exception: " + string.Join("\n", e.ToString().Split('\n').Take(6)));
         }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
     }
 
     public static class SystemInfo
     {
         /// <summary>Set by the start; each device of a test gets its own.</summary>
         public static string deviceUniqueIdentifier { get; set; } = "device-" + Environment.MachineName;
-        public static string deviceModel { get { return "stand-in"; } }
     }
 
     public static class PlayerPrefs
@@ -87,13 +71,6 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") { return Store().TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key, int defaultValue = 0) { return Store().TryGetValue(key, out string v) ? int.Parse(v) : defaultValue; }
-        public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Store().TryGetValue(key, out string v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static bool HasKey(string key) { return Store().ContainsKey(key); }
-        public static void DeleteKey(string key) { Store().Remove(key); Save(); }
-        public static void DeleteAll() { Store().Clear(); Save(); }
     }
 
     /// <summary>An HTTP GET (or a file read for file:// and plain paths) that a coroutine can yield on.</summary>
@@ -101,18 +78,15 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
-        public string url { get; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public string error { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, byte[] postData)
         {
-            this.url = url;
             task = Fetch(url, postData);
             Engine.Track(task);
         }

@@ -35,9 +35,6 @@ namespace UnityEngine.Events
             foreach (var c in persistentCalls)
                 if (c.target != null && map.TryGetValue(c.target, out Object copy)) c.target = copy;
         }
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
-        public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
-        public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
 
         public object Clone()
         {
@@ -83,7 +80,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
         public void RemoveAllListeners() { calls.Clear(); }
         protected override void ClearRuntime() { calls = new List<UnityAction>(); }
         public void Invoke()
@@ -97,8 +93,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         protected override void ClearRuntime() { calls = new List<UnityAction<T0>>(); }
         public void Invoke(T0 arg0)
         {
@@ -112,7 +106,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
     public class EventSystem : UIBehaviour
@@ -123,22 +116,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Assertions
 {
-    /// Failed assertions are logged as errors, as Unity does by default.
-    public static class Assert
-    {
-        static void Fail(string what, string message) { Debug.LogError("Assertion failed. " + what + (message != null ? "\n" + message : "")); }
-        public static void IsTrue(bool condition) { IsTrue(condition, null); }
-        public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition) { IsFalse(condition, null); }
-        public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
-        public static void IsNull(object value, string message = null) { if (!IsNullish(value)) Fail("Value was not Null", message); }
-        public static void IsNotNull(object value, string message = null) { if (IsNullish(value)) Fail("Value was Null", message); }
-        public static void AreEqual<T>(T expected, T actual, string message = null)
-        {
-            if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are not equal. Expected: " + expected + " == " + actual, message);
-        }
-        static bool IsNullish(object v) { return v == null || (v is Object o && !o); }
-    }
+    /// Placeholder so that the namespace exists: a script names it in a using directive and calls nothing from it.
+    public static class Assert { }
 }
 
 namespace UnityEngine.UI
@@ -149,17 +128,15 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Filled }
         Sprite overrideSpriteValue;
         float fill = 1f;
         public Sprite sprite { get; set; }
@@ -167,22 +144,17 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get { return overrideSpriteValue != null ? overrideSpriteValue : sprite; } set { overrideSpriteValue = value; } }
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
         public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public bool fillCenter { get; set; } = true;
     }
 
     public class Text : MaskableGraphic
     {
         string value = "";
         public virtual string text { get { return value; } set { this.value = value ?? ""; } }
-        public int fontSize { get; set; } = 14;
-        public bool supportRichText { get; set; } = true;
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public virtual bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -190,14 +162,6 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
         ButtonClickedEvent clickEvent = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return clickEvent; } set { clickEvent = value; } }
-
-        /// A click as the user makes it: only on an active, enabled, interactable button.
-        internal bool Press()
-        {
-            if (!IsActive() || !IsInteractable()) return false;
-            clickEvent.Invoke();
-            return true;
-        }
     }
 
     public class InputField : Selectable
@@ -209,9 +173,7 @@ namespace UnityEngine.UI
         OnChangeEvent changeEvent = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get { return endEditEvent; } set { endEditEvent = value; } }
-        public OnChangeEvent onValueChanged { get { return changeEvent; } set { changeEvent = value; } }
         public int characterLimit { get; set; }
-        public bool isFocused { get { return false; } }
         /// The Text that shows what was typed (set by the scene).
         public Text textComponent;
         /// Setting a different text shows it in textComponent and sends onValueChanged.
@@ -236,18 +198,10 @@ namespace UnityEngine.UI
         float min, max = 1f, current;
         bool whole;
         SliderEvent changeEvent = new SliderEvent();
-
-        public SliderEvent onValueChanged { get { return changeEvent; } set { changeEvent = value; } }
-        public float minValue { get { return min; } set { min = value; Set(current); } }
         public float maxValue { get { return max; } set { max = value; Set(current); } }
         public bool wholeNumbers { get { return whole; } set { whole = value; Set(current); } }
         /// Kept between minValue and maxValue (rounded with wholeNumbers); a change sends onValueChanged.
         public float value { get { return whole ? Mathf.Round(current) : current; } set { Set(value); } }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(min, max) ? 0f : Mathf.InverseLerp(min, max, value); }
-            set { this.value = Mathf.Lerp(min, max, value); }
-        }
         void Set(float v)
         {
             float lo = Math.Min(min, max), hi = Math.Max(min, max);

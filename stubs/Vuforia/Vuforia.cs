@@ -21,21 +21,18 @@ namespace Vuforia
     /// <summary>A tracked target. Its name is trackableName as the scene sets it, else the object's name.</summary>
     public abstract class TrackableBehaviour : VuforiaMonoBehaviour
     {
-        public enum Status { NO_POSE, LIMITED, DETECTED, TRACKED, EXTENDED_TRACKED }
+        public enum Status { NO_POSE, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         public string trackableName;
         Status status = Status.NO_POSE;
         readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 
         public string TrackableName { get { return string.IsNullOrEmpty(trackableName) ? gameObject.name : trackableName; } }
-        public Status CurrentStatus { get { return status; } }
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
         {
             if (!handlers.Contains(handler)) handlers.Add(handler);
         }
-
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) { return handlers.Remove(handler); }
 
         /// <summary>
         /// Stand-in only: the tracker sees the target (TRACKED) or loses it (NO_POSE). As a tracker
@@ -135,7 +132,7 @@ namespace Vuforia
     /// <summary>The device camera; only the focus mode is kept.</summary>
     public abstract class CameraDevice
     {
-        public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
+        public enum FocusMode { FOCUS_MODE_NORMAL }
 
         static readonly CameraDevice instance = new StandInCamera();
         public static CameraDevice Instance { get { return instance; } }
