@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine.SceneManagement;
+using System.Globalization;
 
 public class BasketGameData : IGameData
 {
@@ -20,8 +21,8 @@ public class BasketGameData : IGameData
     public int points { get; private set; }
 
     /// <summary>
-    /// int.Parse and float.Parse below throw on values that are not numbers. float.Parse without a
-    /// culture uses the device locale, so the decimal separator depends on it.
+    /// int.Parse and float.Parse below throw on values that are not numbers. float.Parse takes the
+    /// invariant culture, so the JSON's dot decimals read the same whatever the device locale.
     /// </summary>
     public override void ParseGameData(JsonData jsonvale)
     {
@@ -66,7 +67,7 @@ public class BasketGameData : IGameData
         timeToEnd = new List<float>();
         foreach (string ob in ParseGameArrayParameter(jsonvale, "timeToEnd", true))
         {
-            timeToEnd.Add (float.Parse (ob));
+            timeToEnd.Add (float.Parse (ob, CultureInfo.InvariantCulture));
         }
 
         bulletPerLevel = new List<int>();
@@ -75,9 +76,9 @@ public class BasketGameData : IGameData
             bulletPerLevel.Add (int.Parse (ob));
         }
 
-        reloadTime = float.Parse(ParseGameParameter(jsonvale, "reloadTime", true));
+        reloadTime = float.Parse(ParseGameParameter(jsonvale, "reloadTime", true), CultureInfo.InvariantCulture);
 
-        bulletVelocity = float.Parse(ParseGameParameter(jsonvale, "bulletVelocity", true));
+        bulletVelocity = float.Parse(ParseGameParameter(jsonvale, "bulletVelocity", true), CultureInfo.InvariantCulture);
     }
 
     public override int ReturnGuanyar()

@@ -1,5 +1,6 @@
 using JsonData = LitJson.JsonData;
 using System.Collections.Generic;
+using System.Globalization;
 /// <summary>
 /// Ship tuning read from the game's JSON; every property is set only by ParseGameData.
 /// </summary>
@@ -25,22 +26,21 @@ public class CLYGameData : IGameData {
 		// Only "Guanyar" is passed true as the extra argument; it is the score returned by
 		// ReturnGuanyar.
 		guanyar = int.Parse(ParseGameParameter (jsonData, "Guanyar", true));
-		// Parsed with int.Parse, so a fractional value in the JSON throws instead of loading.
-		nauFillSpeed= int.Parse(ParseGameParameter (jsonData, "nauFillSpeed"));
-		upVelocity=float.Parse(ParseGameParameter (jsonData, "upVelocity"));
-		leftVelocity=float.Parse(ParseGameParameter (jsonData, "leftVelocity"));
-		rightVelocity=float.Parse(ParseGameParameter(jsonData, "rightVelocity"));
-		downVelocity=float.Parse(ParseGameParameter (jsonData, "downVelocity"));
-		turnAngle=float.Parse(ParseGameParameter (jsonData, "turnAngle"));
-		turnVelocity=float.Parse(ParseGameParameter (jsonData, "turnVelocity"));
+		nauFillSpeed= float.Parse(ParseGameParameter (jsonData, "nauFillSpeed"), CultureInfo.InvariantCulture);
+		upVelocity=float.Parse(ParseGameParameter (jsonData, "upVelocity"), CultureInfo.InvariantCulture);
+		leftVelocity=float.Parse(ParseGameParameter (jsonData, "leftVelocity"), CultureInfo.InvariantCulture);
+		rightVelocity=float.Parse(ParseGameParameter(jsonData, "rightVelocity"), CultureInfo.InvariantCulture);
+		downVelocity=float.Parse(ParseGameParameter (jsonData, "downVelocity"), CultureInfo.InvariantCulture);
+		turnAngle=float.Parse(ParseGameParameter (jsonData, "turnAngle"), CultureInfo.InvariantCulture);
+		turnVelocity=float.Parse(ParseGameParameter (jsonData, "turnVelocity"), CultureInfo.InvariantCulture);
 
 
 
 		// FuelAmount is a list of floats rather than one value, unlike the other tuning fields.
 		fuelAmount=ParseFloatList(jsonData,"FuelAmount");
-		nauConsumptionOn=float.Parse(ParseGameParameter (jsonData, "nauConsumptionOn"));
-		nauConsumptionDefault=float.Parse(ParseGameParameter (jsonData, "nauConsumptionDefault"));
-		hitDamage=float.Parse(ParseGameParameter(jsonData,"hitDamage"));
+		nauConsumptionOn=float.Parse(ParseGameParameter (jsonData, "nauConsumptionOn"), CultureInfo.InvariantCulture);
+		nauConsumptionDefault=float.Parse(ParseGameParameter (jsonData, "nauConsumptionDefault"), CultureInfo.InvariantCulture);
+		hitDamage=float.Parse(ParseGameParameter(jsonData,"hitDamage"), CultureInfo.InvariantCulture);
 
   }
 

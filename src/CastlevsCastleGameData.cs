@@ -1,4 +1,5 @@
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Reads the battle settings. All per-level asset names come from fixed key patterns.
@@ -22,8 +23,8 @@ public class CastlevsCastleGameData : IGameData
 
     public override void ParseGameData(JsonData jsonvale)
     {
-        // Parsed with the current culture's number format.
-        SoldierVel = float.Parse(IGameData.ParseGameParameter(jsonvale, "SoldierVel", true));
+        // Parsed with the invariant culture's number format, as the JSON writes it.
+        SoldierVel = float.Parse(IGameData.ParseGameParameter(jsonvale, "SoldierVel", true), CultureInfo.InvariantCulture);
         numDolents = int.Parse(IGameData.ParseGameParameter(jsonvale, "Num_Dolents", true));
 
         // Dolent keys are zero-based: Num_Dolents 3 reads Dolent0, Dolent1 and Dolent2.

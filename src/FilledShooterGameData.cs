@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SolsaVo;
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Shooter settings read from JSON; the per-level lists need an entry for every level.
@@ -26,13 +27,13 @@ public class FilledShooterGameData : IGameData {
         // Every value is parsed at once, and int.Parse and float.Parse throw on text that is not a
         // number.
         guanyar = int.Parse(ParseGameParameter(jsonData, "Guanyar", false));
-        bulletVelocity = float.Parse(ParseGameParameter(jsonData, "bulletVelocity", false));
-        bulletLifeTime = float.Parse(ParseGameParameter(jsonData, "bulletLifeTime", false));
-        shootDelay = float.Parse(ParseGameParameter(jsonData, "shootDelay", false));
-        fillVelocity = float.Parse(ParseGameParameter(jsonData, "fillVelocity", false));
-        extraGravityForce = float.Parse(ParseGameParameter(jsonData, "extraGravityForce", false));
-        randomAmount = float.Parse(ParseGameParameter(jsonData, "randomAmount", false));
-        randomScale = float.Parse(ParseGameParameter(jsonData, "randomScale", false));
+        bulletVelocity = float.Parse(ParseGameParameter(jsonData, "bulletVelocity", false), CultureInfo.InvariantCulture);
+        bulletLifeTime = float.Parse(ParseGameParameter(jsonData, "bulletLifeTime", false), CultureInfo.InvariantCulture);
+        shootDelay = float.Parse(ParseGameParameter(jsonData, "shootDelay", false), CultureInfo.InvariantCulture);
+        fillVelocity = float.Parse(ParseGameParameter(jsonData, "fillVelocity", false), CultureInfo.InvariantCulture);
+        extraGravityForce = float.Parse(ParseGameParameter(jsonData, "extraGravityForce", false), CultureInfo.InvariantCulture);
+        randomAmount = float.Parse(ParseGameParameter(jsonData, "randomAmount", false), CultureInfo.InvariantCulture);
+        randomScale = float.Parse(ParseGameParameter(jsonData, "randomScale", false), CultureInfo.InvariantCulture);
         targetLife = int.Parse(ParseGameParameter(jsonData, "targetLife", false));
 
         // Each array entry is text converted to int, one entry per level.
@@ -47,7 +48,7 @@ public class FilledShooterGameData : IGameData {
         List<string> fillingTime = ParseGameArrayParameter(jsonData, "levelsTime", false);
         levelsTime = new List<float>();
         foreach (string s in fillingTime) {
-            levelsTime.Add(float.Parse(s));
+            levelsTime.Add(float.Parse(s, CultureInfo.InvariantCulture));
         }
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 
 public abstract class IGameData
 {
@@ -44,7 +45,7 @@ public abstract class IGameData
         string victoryEndTime = ParseGameParameter(jsonData, "finalVictoryTime");
         try
         {
-            finalVictoryTime = float.Parse(victoryEndTime);
+            finalVictoryTime = float.Parse(victoryEndTime, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -148,7 +149,7 @@ public abstract class IGameData
         var list = ParseGameArrayParameter(jsonData, name, false);
         foreach (string l in list)
         {
-            floatList.Add(float.Parse(l));
+            floatList.Add(float.Parse(l, CultureInfo.InvariantCulture));
         }
         return floatList;
     }
@@ -159,7 +160,7 @@ public abstract class IGameData
         var list = ParseNotAbsolutePathGameArrayParameter(jsonData, name, false);
         foreach (string l in list)
         {
-            floatList.Add(float.Parse(l));
+            floatList.Add(float.Parse(l, CultureInfo.InvariantCulture));
         }
         return floatList;
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Game settings read from the JSON game definition; all values are fixed after ParseGameData.
@@ -24,21 +25,21 @@ public class JengaGameData : IGameData
 		// parse.
 		guanyar = int.Parse (ParseGameParameter (jsonData, "Guanyar"));
 		runOutTime = ParseGameParameter (jsonData, "runOutTime");
-		loseTime = float.Parse (ParseGameParameter (jsonData, "loseTime"));
+		loseTime = float.Parse (ParseGameParameter (jsonData, "loseTime"), CultureInfo.InvariantCulture);
 		//Mechanics
-		BadBrickSpeed = float.Parse(ParseGameParameter(jsonData, "BadBrickSpeed"));
-		GoodBrickSpeed = float.Parse(ParseGameParameter(jsonData, "GoodBrickSpeed"));
+		BadBrickSpeed = float.Parse(ParseGameParameter(jsonData, "BadBrickSpeed"), CultureInfo.InvariantCulture);
+		GoodBrickSpeed = float.Parse(ParseGameParameter(jsonData, "GoodBrickSpeed"), CultureInfo.InvariantCulture);
 		wellDoneText = ParseGameParameter(jsonData, "WellDoneText");
 		badText = ParseGameParameter(jsonData, "BadText");
-		speachTime = float.Parse(ParseGameParameter(jsonData, "SpeachTime"));
-		throwForce = float.Parse(ParseGameParameter(jsonData, "ThrowForce"));
+		speachTime = float.Parse(ParseGameParameter(jsonData, "SpeachTime"), CultureInfo.InvariantCulture);
+		throwForce = float.Parse(ParseGameParameter(jsonData, "ThrowForce"), CultureInfo.InvariantCulture);
 
 		// One entry per level, indexed by currentLevel; a shorter list makes Init throw on later
 		// levels.
 		List<string> levelsTimeString = ParseGameArrayParameter (jsonData, "levelsTime", false);
 		levelsTime = new List<float> ();
 		foreach (string s in levelsTimeString) {
-			levelsTime.Add (float.Parse (s));
+			levelsTime.Add (float.Parse (s, CultureInfo.InvariantCulture));
 		}
 
 		// Scene layouts come from the first Mech entry only.

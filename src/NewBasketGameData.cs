@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Level settings for the basket game, parsed from the game's JSON.
@@ -74,8 +75,8 @@ public class NewBasketGameData : IGameData
             gameLevels.Add(ParseGameLvl(item));
         }
 
-        reloadTime = float.Parse(ParseGameParameter(jsonData, "reloadTime", true));
-        bulletVelocity = float.Parse(ParseGameParameter(jsonData, "bulletVelocity", true));
+        reloadTime = float.Parse(ParseGameParameter(jsonData, "reloadTime", true), CultureInfo.InvariantCulture);
+        bulletVelocity = float.Parse(ParseGameParameter(jsonData, "bulletVelocity", true), CultureInfo.InvariantCulture);
         // timeToEnd and bulletPerLevel are separate lists, presumably read by level index like
         // gameLevels.
         timeToEndLvl = ParseFloatList(jsonData, "timeToEnd");

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 
 public class NewLandingGameData : IGameData {
 
@@ -84,21 +85,21 @@ public class NewLandingGameData : IGameData {
 		// Guanyar is read with the flag set to true, while every other parameter uses false.
 		guanyar = int.Parse(IGameData.ParseGameParameter(jsonvale, "Guanyar", true));
 		
-		// Each value goes through float.Parse with the current culture, so a malformed or missing
+		// Each value goes through float.Parse with the invariant culture, so a malformed or missing
 		// value throws and stops the parse at that key.
-		birdSpawnTime =  float.Parse(IGameData.ParseGameParameter(jsonvale, "BirdSpawnTime",false));
-		birdVelocity =  float.Parse(IGameData.ParseGameParameter(jsonvale, "BirdVelocity",false));
-		birdTimeLine = float.Parse(IGameData.ParseGameParameter(jsonvale, "BirdTimeLine",false));
-		upVelocity = float.Parse(IGameData.ParseGameParameter(jsonvale, "upVelocity",false));
-		leftVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "leftVelocity",false));
-		rightVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "rightVelocity",false));
-		downVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "downVelocity",false));
-		turnAngle= float.Parse(IGameData.ParseGameParameter(jsonvale, "turnAngle",false));
-		turnVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "turnVelocity",false));
+		birdSpawnTime =  float.Parse(IGameData.ParseGameParameter(jsonvale, "BirdSpawnTime",false), CultureInfo.InvariantCulture);
+		birdVelocity =  float.Parse(IGameData.ParseGameParameter(jsonvale, "BirdVelocity",false), CultureInfo.InvariantCulture);
+		birdTimeLine = float.Parse(IGameData.ParseGameParameter(jsonvale, "BirdTimeLine",false), CultureInfo.InvariantCulture);
+		upVelocity = float.Parse(IGameData.ParseGameParameter(jsonvale, "upVelocity",false), CultureInfo.InvariantCulture);
+		leftVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "leftVelocity",false), CultureInfo.InvariantCulture);
+		rightVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "rightVelocity",false), CultureInfo.InvariantCulture);
+		downVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "downVelocity",false), CultureInfo.InvariantCulture);
+		turnAngle= float.Parse(IGameData.ParseGameParameter(jsonvale, "turnAngle",false), CultureInfo.InvariantCulture);
+		turnVelocity= float.Parse(IGameData.ParseGameParameter(jsonvale, "turnVelocity",false), CultureInfo.InvariantCulture);
 		// Both consumption values are in fuel units per second and are scaled by the frame time.
-		nauConsumptionOn = float.Parse(IGameData.ParseGameParameter(jsonvale, "nauConsumptionOn",false));
-		nauConsumptionDefault = float.Parse(IGameData.ParseGameParameter(jsonvale, "nauConsumptionDefault",false));
-		hitDamage = float.Parse(IGameData.ParseGameParameter(jsonvale, "hitDamage",false));
+		nauConsumptionOn = float.Parse(IGameData.ParseGameParameter(jsonvale, "nauConsumptionOn",false), CultureInfo.InvariantCulture);
+		nauConsumptionDefault = float.Parse(IGameData.ParseGameParameter(jsonvale, "nauConsumptionDefault",false), CultureInfo.InvariantCulture);
+		hitDamage = float.Parse(IGameData.ParseGameParameter(jsonvale, "hitDamage",false), CultureInfo.InvariantCulture);
 
 
 	}

@@ -1,4 +1,5 @@
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Settings for the bomb game; levelsAmount comes from the base class and must be set before
@@ -32,14 +33,14 @@ public class SpreadGameData : IGameData {
 
     public override void ParseGameData(JsonData jsonvale) {
 
-        initialBombHeight = float.Parse(ParseGameParameter(jsonvale, "InitialBombHeight"));
-        bombEffectArea = float.Parse(ParseGameParameter(jsonvale, "BombEffectArea"));
+        initialBombHeight = float.Parse(ParseGameParameter(jsonvale, "InitialBombHeight"), CultureInfo.InvariantCulture);
+        bombEffectArea = float.Parse(ParseGameParameter(jsonvale, "BombEffectArea"), CultureInfo.InvariantCulture);
         bombWaitExplosionTime = int.Parse(ParseGameParameter(jsonvale, "bombWaitExplosionTime"));
-        ajustEffectBombTime = float.Parse(ParseGameParameter(jsonvale, "ajustEffectBombTime"));
+        ajustEffectBombTime = float.Parse(ParseGameParameter(jsonvale, "ajustEffectBombTime"), CultureInfo.InvariantCulture);
         bombsAmounts = int.Parse(ParseGameParameter(jsonvale, "bombsAmount"));
-        wanderRadius = float.Parse(ParseGameParameter(jsonvale, "wanderRadius"));
-        wanderTimer = float.Parse(ParseGameParameter(jsonvale, "wanderTimer"));
-        speed = float.Parse(ParseGameParameter(jsonvale, "speed"));
+        wanderRadius = float.Parse(ParseGameParameter(jsonvale, "wanderRadius"), CultureInfo.InvariantCulture);
+        wanderTimer = float.Parse(ParseGameParameter(jsonvale, "wanderTimer"), CultureInfo.InvariantCulture);
+        speed = float.Parse(ParseGameParameter(jsonvale, "speed"), CultureInfo.InvariantCulture);
         // Needs keys Minlvl1..MinlvlN, one per level; a missing key fails in int.Parse.
         minBombsLvl = new int[levelsAmount];
         for (int i = 0; i < levelsAmount; i++)
