@@ -76,8 +76,8 @@ public class ControllerScr : MonoBehaviour
        
     }
     /// <summary>
-    /// Sets all three parts back to tier 1 and re-enables every upgrade button; the score is kept
-    /// when GamesManager reports a game in progress.
+    /// Sets all three parts back to tier 1, clears every upgrade's bought mark and shows the
+    /// buttons the score affords; the score is kept when GamesManager reports a game in progress.
     /// </summary>
     public void restart()//inici videogame
     {
@@ -90,14 +90,21 @@ public class ControllerScr : MonoBehaviour
         antena.GetComponent<Animator>().runtimeAnimatorController = u_u;
         motor.GetComponent<Animator>().runtimeAnimatorController = d_u;
         cos.GetComponent<Animator>().runtimeAnimatorController = t_u;
-        // Buttons are re-enabled here but the "bought" marks b01-b06 are left as they are, so
-        // checkPuntuacio() will still skip bought items.
+        // The parts are tier 1 again, so nothing is bought: the marks b01-b06 go, and
+        // checkPuntuacio() opens what the kept score affords.
+        b01.SetActive(false);
+        b02.SetActive(false);
+        b03.SetActive(false);
+        b04.SetActive(false);
+        b05.SetActive(false);
+        b06.SetActive(false);
         b1.SetActive(true);
         b2.SetActive(true);
         b3.SetActive(true);
         b4.SetActive(true);
         b5.SetActive(true);
         b6.SetActive(true);
+        checkPuntuacio();
         launch.showmenu();
     }
 

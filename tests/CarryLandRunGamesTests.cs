@@ -123,7 +123,7 @@ public class CarryLandRunGamesTests : MenuTest
     const string RV = "Canvas/ScrollerGameVertical(Clone)/";
 
     [Fact]
-    public void RunnerIsSteeredByAMovingTouchScoresItemsOnceFloorsAtZeroSellsPartsAndLaunchesByTheirTiers()
+    public void RunnerIsSteeredByAMovingTouchScoresItemsOnceFloorsAtZeroSellsPartsAndLaunchesByTheirTiersAndSellsThemAgainWhenStartedAgain()
     {
         Play("RUNNER");
         var game = GamesManager.Instance.GetCurrentGame<RunnerGame>();
@@ -152,6 +152,16 @@ public class CarryLandRunGamesTests : MenuTest
         Assert.True(GameObject.Find(RV + "Panel(Clone)/Motor1/Panel/bought").activeSelf);
         ignition.onClick.Invoke();
         Assert.Equal(5500, scroller.getSpeed());
+        // Started again, the ship is back to tier 1 and the motor is sold again once the score affords it.
+        GamesManager.Instance.StopGame();
+        GamesManager.Instance.StartGame();
+        var motor1 = game.GetGameCanv().transform.Find("Panel(Clone)/Motor1/Panel");
+        Assert.False(motor1.Find("bought").gameObject.activeSelf);
+        ship.puntuacio = 150;
+        rock = Object.Instantiate(GamesManager.Instance.assetBundle.LoadAsset<GameObject>("rock"), game.GetGameCanv().transform);
+        rock.AddComponent<items>();
+        ship.SendMessage("OnTriggerEnter", rock.GetComponent<Collider>());
+        Assert.False(motor1.gameObject.activeSelf);
     }
 
     const string RW = "ImageTargetGame/Runner3DObj(Clone)/";
