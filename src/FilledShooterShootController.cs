@@ -158,10 +158,11 @@ public class FilledShooterShootController : MonoBehaviour {
 
     void Fill()
     {
-        // Ammunition rises by one every frame while held. The WaitTime result below gates nothing
-        // after it and only advances the shared timer.
+        // Ammunition rises by one per fillVelocity seconds of held input, as Shoot spends it.
         if ((Input.GetMouseButton(0) || Input.GetMouseButton(1)) && currentMunition < totalMunition)
         {
+            if (!WaitTime(fillVelocity))
+                return;
             currentMunition++;
             GamesManager.Instance.GetCurrentGame<FilledShooterGame>().bulletBar.UpdateBar(currentMunition);
             // filler is only set by PointingFiller, so a right-button fill plays the effects of
@@ -181,8 +182,6 @@ public class FilledShooterShootController : MonoBehaviour {
                         fillerAudioSource.Play();
                     }
             }
-            if (!WaitTime(fillVelocity))
-                return;
         }
         else
         {

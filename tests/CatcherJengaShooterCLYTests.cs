@@ -163,6 +163,24 @@ public class CatcherJengaShooterCLYTests : MenuTest
     }
 
     [Fact]
+    public void FilledShooterHandsOutANewBulletForEachShotPastItsPoolAndRefillsAtItsFillVelocity()
+    {
+        Play("FILLEDSHOOTER", t => t.Replace("\"bulletLifeTime\": \"3\"", "\"bulletLifeTime\": \"60\"").Replace("\"fillVelocity\": \"0.05\"", "\"fillVelocity\": \"0.5\"")
+            .Replace("\"totalMunition\": [\"3\"", "\"totalMunition\": [\"502\"").Replace("\"levelsTime\": [\"20\"", "\"levelsTime\": [\"60\""));
+        // A shot a frame: the pool's 500 bullets, then two of their own.
+        Tap(960, 504);
+        Assert.Equal(502, Bullets().Count);
+        // Aimed at the filler station, the screen held for 0.6 s refills one shot a 0.5 s.
+        var bar = GameObject.Find("Canvas/FilledShooterCanv(Clone)/DiscreteBar/progressBar").GetComponent<Image>();
+        GamesManager.Instance.ManagerLoader.ARCamera.transform.LookAt(new Vector3(5, 0, 0));
+        Input.Hold(960, 540);
+        Engine.Run(0.6f);
+        Input.Release();
+        Engine.Frame();
+        Assert.Equal(1f / 502, bar.fillAmount, 5);
+    }
+
+    [Fact]
     public void CLYIsWonByRefuellingInThePortWithTheLoad()
     {
         Play("CLY");

@@ -35,7 +35,6 @@ namespace SolsaVo
             else
             {
                 go = GameObject.Instantiate(this.prefab);
-                this.list.Add(go);
             }
             // Every object handed out is activated, whether reused or newly created.
             go.SetActive(true);
