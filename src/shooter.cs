@@ -93,11 +93,10 @@ public class shooter : MonoBehaviour
     public void hitted(int damage)
     {
         hp -= damage;
-        // Death also depends on the last target slot being non-null, and that slot is indexed into
-        // the array from the last scan.
-        if (hp < 0 && bads[which] != null)
+        // The last scanned target, if it is still there, is told that this soldier is gone.
+        if (hp < 0)
         {
-            if (bads[which].name == "BadSoldier1(Clone)")
+            if (bads != null && which < bads.Length && bads[which] != null && bads[which].name == "BadSoldier1(Clone)")
             {
                  bads[which].GetComponent<march>().destroyed();
             }

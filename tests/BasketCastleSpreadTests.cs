@@ -191,6 +191,30 @@ public class BasketCastleSpreadTests : MenuTest
         Assert.Equal("Oh no, you lost. Try again!", GuideText);
     }
 
+    [Fact]
+    public void CastleVsCastleShooterFallsToTheStrikeThatTakesItBelowZeroAfterItsTargetIsGone()
+    {
+        Play("CASTLEVSCASTLE");
+        Engine.Run(11.5f);
+        // The enemy's first two soldiers have marched into the shooter's range.
+        var enemies = new[] { Obj(C + "2/cast2(Clone)").transform.GetChild(1).gameObject, Obj(C + "2/cast2(Clone)").transform.GetChild(2).gameObject };
+        enemies[0].transform.position = new Vector3(10, 0, 0);
+        enemies[1].transform.position = new Vector3(15, 0, 0);
+        Obj("Canvas/CastlevsCastleCanv(Clone)/spawn2/spawn2Btn").GetComponent<Button>().onClick.Invoke();
+        Engine.Run(0.5f);
+        var shooter = Obj(C + "1/cast1(Clone)/shooter1(Clone)");
+        // The second strikes the shooter; the shooter shoots the first again, which then reaches the castle and is gone.
+        enemies[1].SendMessage("OnTriggerStay", shooter.GetComponent<Collider>());
+        Engine.Run(1.3f);
+        enemies[0].SendMessage("OnTriggerStay", Obj(C + "1/cast1(Clone)").GetComponent<Collider>());
+        Engine.Run(0.1f);
+        Assert.True(enemies[0] == null);
+        Assert.True(shooter != null);
+        // The second's next strike takes the shooter below zero.
+        Engine.Run(0.5f);
+        Assert.True(shooter == null);
+    }
+
     /// <summary>A tap dropping a bomb where the AR camera's ray hits (a ground point x, z is at 960 + 85·x, 540 + 85·z).</summary>
     static void Drop(float x, float y) { Input.Tap(x, y); Engine.Frame(); }
 
