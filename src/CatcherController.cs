@@ -92,6 +92,7 @@ public class CatcherController : MonoBehaviour
         }
         else if (CheckLoseCondition())
         {
+            timer.StopTimer();
             LoseLevel();
         }
     }

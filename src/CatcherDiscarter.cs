@@ -12,9 +12,11 @@ public class CatcherDiscarter : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // The entering collider must have a Rigidbody, and every entry adds another pulling
-        // component.
-        var discart = other.gameObject.AddComponent<CatcherAutoDiscart>();
+        // The entering collider must have a Rigidbody; an agent entering again keeps its one
+        // pulling component.
+        var discart = other.gameObject.GetComponent<CatcherAutoDiscart>();
+        if (discart == null)
+            discart = other.gameObject.AddComponent<CatcherAutoDiscart>();
         discart.Init(this.gameObject, atractionForce);
         other.GetComponent<Rigidbody>().drag = newDrag;
 

@@ -53,6 +53,7 @@ public class DiscreteProgressBar : MonoBehaviour {
         isLimitReachAnim = anim;
         limitReachImg.SetActive (true);
         if (anim) {
+            limitReachImg.GetComponent<Animator>().enabled = true;
             limitReachImg.GetComponent<Animator>().Play("barAnimation");
         }
     }

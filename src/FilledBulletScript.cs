@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Pooled bullet; the timer resets on disable so a reused bullet starts with a full lifetime.
+/// Pooled bullet; the timer, renderer and collider reset on disable so a reused bullet starts
+/// with a full lifetime, seen and able to hit.
 /// </summary>
 public class FilledBulletScript : MonoBehaviour {
     private float timelife = 0f;
 
     private void OnDisable() {
         timelife = 0;
+        GetComponent<Renderer>().enabled = true;
+        GetComponent<Collider>().enabled = true;
     }
 
     private void FixedUpdate() {
@@ -24,9 +27,10 @@ public class FilledBulletScript : MonoBehaviour {
 
     private void OnCollisionEnter(Collision collision) {
         if(collision.collider.tag == "Target") {
-            // The renderer is hidden at once, but the object stays alive until the hit clip
-            // finishes, so the sound is not cut off.
+            // The renderer and collider are off at once, but the object stays alive until the hit
+            // clip finishes, so the sound is not cut off.
             GetComponent<Renderer>().enabled = false;
+            GetComponent<Collider>().enabled = false;
             AudioSource aSource = GetComponent<AudioSource>();
             if (aSource) {
                 aSource.Play();

@@ -186,6 +186,8 @@ public class FilledShooterGame : IGame {
             GameObject finalScenery = Instantiate(victoryGameObject, gameObj.transform, false);
             if(gameData.finalVictoryText != string.Empty) {
                 yield return GamesManager.Instance.dialeg(gameData.finalVictoryText, gameData.finalVictoryTime);
+            } else {
+                yield return new WaitForSeconds(gameData.finalVictoryTime);
             }
             Destroy(finalScenery);
         }

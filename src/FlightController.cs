@@ -125,6 +125,11 @@ public class FlightController : MonoBehaviour
         {
             rightParticles.Stop();
         }
+        AudioSource audio = this.GetComponent<AudioSource>();
+        if (audio && audio.isPlaying)
+        {
+            audio.Stop();
+        }
     }
 
     void goUp()

@@ -95,6 +95,7 @@ public class NewBasketShootController : MonoBehaviour
         Stop(false);
         // Going back to ready skips any reload left over from the previous level.
         miState = shootState.ready;
+        amountFilled = 1;
     }
 
     void Shoot()
