@@ -79,11 +79,12 @@ public class RegisterManager
 		// Runs on every login response, whether it succeeds or fails.
 		Persistent.Instance.gameData.UpdateFirstTimeOpened(false);
 
-		JsonData response = JsonMapper.ToObject (data);
-		string login = response ["login"].ToString ();
+		// No data (the call failed) is a failed login with no code, so it shows the timeout text.
+		JsonData response = string.IsNullOrEmpty (data) ? null : JsonMapper.ToObject (data);
+		string login = response == null ? "False" : response ["login"].ToString ();
 		// The response must hold "login" and a numeric "errCode". If errCode is missing or not a
 		// number, int.Parse or the lookup throws.
-		int errCode = int.Parse (response ["errCode"].ToString ());
+		int errCode = response == null ? -1 : int.Parse (response ["errCode"].ToString ());
 
 		// Only the exact string "True" counts as a successful login.
 		if (login.Equals ("True") && login != null) {

@@ -10,7 +10,8 @@ using fenlevel.aws.registro.data;
 public class ServerCallbacks
 {
 	/// <summary>
-	/// Each callback parses callbackData.data with JsonUtility. Null or empty data is only logged.
+	/// Each callback parses callbackData.data with JsonUtility. Null or empty data is only logged,
+	/// save by LoginCallback, which has LoginApp show the failure.
 	/// </summary>
 	public void LoginCallback(CallbackResultData callbackData)
 	{
@@ -35,10 +36,11 @@ public class ServerCallbacks
 		}
 		else
 		{
-			// With no data, LoginApp never runs, so the login UI gets no answer.
+			// With no data (the call or the function failed), LoginApp shows the failure.
 			Debug.Log(callbackData.code);
 			Debug.Log(callbackData.errMsg);
 			Debug.Log(callbackData.data);
+			Persistent.registerManager.LoginApp(callbackData.data, false);
 		}
 	}
 

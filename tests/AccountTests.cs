@@ -25,6 +25,20 @@ public class AccountTests : MenuTest
     }
 
     [Fact]
+    public void ALoginThatFailsAtTheServerOrOnTheWayShowsTheFailure()
+    {
+        backEnd.functions["AuthLoginSchool"] = request => throw new System.InvalidOperationException("database down");
+        LogIn("ana@example.org", "pw");
+        var error = Find("UIE - LoginFlow/content/errorText").GetComponent<Text>();
+        Assert.Equal("Cannot reach the server. Please try again.", error.text);
+        backEnd.Stop();   // the server gone after the connection check: the call itself fails
+        backEnd = null;
+        LogIn("ana@example.org", "pw");
+        Assert.Equal("Cannot reach the server. Please try again.", error.text);
+        Assert.False(Persistent.Instance.gameData.session);
+    }
+
+    [Fact]
     public void AnUnknownEmailShowsNotRegistered()
     {
         LogIn("nobody@example.org", "x");

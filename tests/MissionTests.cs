@@ -34,6 +34,15 @@ public class MissionTests : MenuTest
     }
 
     [Fact]
+    public void AMissionNameWithAccentsKeepsThem()
+    {
+        var list = backEnd.functions["AuthGetMissionsList"];
+        backEnd.functions["AuthGetMissionsList"] = request => list(request).Replace("Forest", "Bosc d'Àneu");
+        Click("UIE - MainMenu/UIB - refresh");
+        Assert.Equal("Bosc d'Àneu", Find("UIE - MainMenu/MissionList/M001/Name").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void DownloadFillsTheBarKeepsTheFilesAndTellsTheServer()
     {
         Download("M001");

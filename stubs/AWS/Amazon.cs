@@ -118,11 +118,12 @@ namespace Amazon.Lambda
 
         /// <summary>
         /// Returns at once. The reply body becomes Response.Payload (the function's JSON result),
-        /// the X-Amz-Function-Error header Response.FunctionError; a request that fails (no
-        /// connection, no ServiceURL, an HTTP error status) sets result.Exception, with Response
-        /// still holding whatever came back (an empty Payload if nothing did). The callback runs on
-        /// the engine's main thread at the start of a frame (UnityEngine.Engine.Post); the request is
-        /// handed to UnityEngine.Engine.Track, so the next frame waits for it and runs repeat.
+        /// the X-Amz-Function-Error header Response.FunctionError (a function that failed: its
+        /// error JSON as Payload, no exception); a request that fails (no connection, no
+        /// ServiceURL, an HTTP error status) sets result.Exception and, as the SDK does, no
+        /// Response. The callback runs on the engine's main thread at the start of a frame
+        /// (UnityEngine.Engine.Post); the request is handed to UnityEngine.Engine.Track, so the
+        /// next frame waits for it and runs repeat.
         /// </summary>
         public void InvokeAsync(InvokeRequest request, AmazonServiceCallback<InvokeRequest, InvokeResponse> callback, AsyncOptions options = null)
         {
@@ -150,7 +151,7 @@ namespace Amazon.Lambda
                 {
                     error = e;
                 }
-                var result = new AmazonServiceResult<InvokeRequest, InvokeResponse>(request, response, error, options == null ? null : options.State);
+                var result = new AmazonServiceResult<InvokeRequest, InvokeResponse>(request, error == null ? response : null, error, options == null ? null : options.State);
                 if (callback != null) UnityEngine.Engine.Post(() => callback(result));
             }));
         }

@@ -166,8 +166,8 @@ namespace Fenlevel.Server
         }
 
         /// <summary>
-        /// A JSON text as a JSON string literal, the shape AuthManager's functions return (it drops
-        /// the outer quotes and every backslash): only quotes, backslashes and control characters
+        /// A JSON text as a JSON string literal, the shape AuthManager's functions return (it reads
+        /// the string back as a JSON parser does): only quotes, backslashes and control characters
         /// are escaped.
         /// </summary>
         public static string AsJsonString(string json)

@@ -106,7 +106,7 @@ namespace fenlevel.aws.registro
             Client.InvokeAsync(new InvokeRequest { FunctionName = functionName, Payload = payload }, (responseObject) => {
                 // On success code and errMsg are empty strings, so callers distinguish errors by a
                 // non-empty code or errMsg, not by null.
-                if (responseObject.Exception == null)
+                if (responseObject.Exception == null && string.IsNullOrEmpty(responseObject.Response.FunctionError))
                 {
                     var logMessage = new CallbackResultData()
                     {
@@ -119,13 +119,15 @@ namespace fenlevel.aws.registro
                 }
                 else
                 {
-                    // This branch reads responseObject.Response, so it assumes a response object
-                    // exists even when the call failed.
+                    // A call that failed (an exception) comes with no response object; a function
+                    // that failed comes with its error type in FunctionError and its error JSON as
+                    // payload, which goes to errMsg. Either way data stays empty, so callers take
+                    // nothing of it for valid data.
                     var logError = new CallbackResultData()
                     {
-                        code = responseObject.Response.FunctionError,
-                        errMsg = responseObject.Exception + "\n",
-                        data = FormatReceivedPayload(responseObject.Response.Payload)
+                        code = responseObject.Response == null ? string.Empty : responseObject.Response.FunctionError,
+                        errMsg = responseObject.Response == null ? responseObject.Exception + "\n" : FormatReceivedPayload(responseObject.Response.Payload),
+                        data = string.Empty
                     };
                     callback(logError);
                 }
@@ -184,14 +186,12 @@ namespace fenlevel.aws.registro
         private static string FormatReceivedPayload(System.IO.MemoryStream payload)
         {
             string tempStr;
-            // ASCII decoding turns any non-ASCII byte into '?', so accented text in responses does
-            // not survive.
-            tempStr = Encoding.ASCII.GetString(payload.ToArray());
-            // The function returns its JSON as a quoted string: dropping the first and last
-            // characters removes the outer quotes and stripping every backslash unescapes inner
-            // quotes, e.g. "{\"a\":1}" becomes {"a":1}. Any backslash that belongs to the data is
-            // lost too, and a payload shorter than two characters throws.
-            tempStr = tempStr.Substring(1, tempStr.Length - 2).Replace("\\", string.Empty);
+            tempStr = Encoding.UTF8.GetString(payload.ToArray());
+            // The function returns its JSON as a quoted string, e.g. "{\"a\":1}", which is read back
+            // as a JSON parser reads a string (inside an array, as LitJson reads no bare string), so
+            // {"a":1}. Any other payload (plain JSON, an empty one) is returned as it is.
+            if (tempStr.StartsWith("\""))
+                tempStr = (string)LitJson.JsonMapper.ToObject("[" + tempStr + "]")[0];
             return tempStr;
         }
     }
