@@ -20,8 +20,8 @@ public class ResetPasswordUI : MonoBehaviour
 
     Button okBtn;
     /// <summary>
-    /// Starts true; any error display or the success popup clears it, and if it is still true after
-    /// the 3-second wait the timeout message is shown.
+    /// Set true as each request is sent; any error display or the success popup clears it, and if
+    /// it is still true after the 3-second wait the timeout message is shown.
     /// </summary>
     bool timeOutResetPassword = true;
 
@@ -68,6 +68,7 @@ public class ResetPasswordUI : MonoBehaviour
                     // The request is sent, then all controls stay locked for 3 seconds. Calling
                     // ShowPopUpPasswordResetPanel or DisplayErrorMessageResetPasswordPanel within
                     // that time clears the flag and suppresses the timeout message.
+                    timeOutResetPassword = true;
                     Persistent.registerManager.ResetPasswordServer (email);
                     loadingImage.SetActive (true);
                     homeBtn.GetComponent<Button>().interactable = false;

@@ -117,6 +117,24 @@ public class AccountTests : MenuTest
     }
 
     [Fact]
+    public void AResetPasswordLeftUnansweredAfterAnEarlierErrorShowsTheTimeout()
+    {
+        PassGate();
+        Click("UIE - LoginFlow/content/UIB - forgot password");
+        var field = Find("UIE - ResetPassword/content/EmailFieldResetPassword").GetComponent<InputField>();
+        var error = Find("UIE - ResetPassword").transform.Find("content/ErrorResetPassword");
+        field.text = "ben";
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Assert.Equal("The email is not valid.", error.GetComponent<Text>().text);
+        backEnd.functions["AuthLostPasswordSchool"] = request => throw new System.InvalidOperationException("mail service down");
+        field.text = "ben@example.org";
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Engine.Run(3f);
+        Assert.Equal("Cannot reach the server. Please try again.", error.GetComponent<Text>().text);
+        Assert.True(field.interactable);
+    }
+
+    [Fact]
     public void ChildNameIsCutToTenAndAnEmptyOneGivesTheDefault()
     {
         SignUp("ana@example.org", "pw");
