@@ -299,8 +299,10 @@ public class RegisterManager
 			break;
 		}
 
-		// Runs for every error value, including ones with no case.
-		Persistent.Instance.UIMenuManager.loading_menu.SetActive (false);
+		// Runs for every error value, including ones with no case; outside the Menu there may be no
+		// loading menu.
+		if (Persistent.Instance.UIMenuManager != null && Persistent.Instance.UIMenuManager.loading_menu != null)
+			Persistent.Instance.UIMenuManager.loading_menu.SetActive (false);
 	}
 
 	/// <summary>

@@ -204,7 +204,8 @@ public class User
         {
             Persistent.Instance.gameData.UpdateUserLimitDevices(false);
         }
-        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Menu"))
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Menu")
+            && Persistent.Instance.UIMenuManager != null && Persistent.Instance.UIMenuManager.loading_menu != null)
             Persistent.Instance.UIMenuManager.loading_menu.SetActive(false);
     }
 
