@@ -27,15 +27,15 @@ public class RegisterManager
 	public bool serverGetUserDataFailed {get; private set;}
 
 	/// <summary>
-	/// Each instance adds one more handler. The handler is bound to the userData object that exists
-	/// at construction.
+	/// Each instance adds one more handler. The handler checks the userData object of the moment,
+	/// whose device list has just been set, not the one that exists at construction.
 	/// </summary>
 	public RegisterManager ()
 	{
 		// Stays true until a school-data response has parsed, because only CheckUserDataApp clears
 		// it.
 		serverGetUserDataFailed = true;
-		EventServer.UserDataLoadedEvent += Persistent.Instance.gameData.userData.CheckLimitDevices;
+		EventServer.UserDataLoadedEvent += () => Persistent.Instance.gameData.userData.CheckLimitDevices ();
 	}
 
 	/// <summary>

@@ -47,7 +47,7 @@ public class User
     public string[] missionsDownloadedOnDevice;
     public List<Mission> missionsAccess;
 
-    static string[] devicesList;
+    string[] devicesList;
 
     //VERIFY IF USER REACHED THE LIMIT FOR DEVCIES
     public bool limitDevicesReached;
@@ -158,7 +158,8 @@ public class User
     public void AddDevices(string deviceName)
     {
         if (devicesList == null) return;
-        List<string> convertArray = new List<string> { deviceName };
+        List<string> convertArray = SolsaVo.Generic.ArrayToList(devicesList);
+        convertArray.Add(deviceName);
         devicesList = SolsaVo.Generic.ListToArray(convertArray);
     }
 
