@@ -49,9 +49,9 @@ public class SecurityCode : MonoBehaviour
                 //Comprobamos que no este vacio el campo para el codigo del profesor
                 if (securityCodeText.text != string.Empty)
                 {
-                    // int.Parse throws on non-digit input or on values outside the int range, and
-                    // the coroutine stops at that point.
-                    bool responseFromServerSecuritycode = Persistent.registerManager.CheckSecurityCode (int.Parse (securityCodeText.text));
+                    // Non-digit input or a value outside the int range is an incorrect code.
+                    int year;
+                    bool responseFromServerSecuritycode = int.TryParse (securityCodeText.text, out year) && Persistent.registerManager.CheckSecurityCode (year);
                     //Si es correcto navegamos hacia la nueva pagina
                     if (responseFromServerSecuritycode)
                     {

@@ -234,7 +234,8 @@ public class User
                 convertArray = SolsaVo.Generic.ArrayToList(missionsDownloadedOnDevice);
             }
 
-            convertArray.Add(missionID);
+            if (!convertArray.Contains(missionID))
+                convertArray.Add(missionID);
             missionsDownloadedOnDevice = SolsaVo.Generic.ListToArray(convertArray);
         }
 
