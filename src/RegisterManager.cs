@@ -27,15 +27,15 @@ public class RegisterManager
 	public bool serverGetUserDataFailed {get; private set;}
 
 	/// <summary>
-	/// Each instance adds one more handler. The handler is bound to the userData object that exists
-	/// at construction.
+	/// Each instance adds one more handler. The handler checks the userData object of the moment,
+	/// whose device list has just been set, not the one that exists at construction.
 	/// </summary>
 	public RegisterManager ()
 	{
 		// Stays true until a school-data response has parsed, because only CheckUserDataApp clears
 		// it.
 		serverGetUserDataFailed = true;
-		EventServer.UserDataLoadedEvent += Persistent.Instance.gameData.userData.CheckLimitDevices;
+		EventServer.UserDataLoadedEvent += () => Persistent.Instance.gameData.userData.CheckLimitDevices ();
 	}
 
 	/// <summary>
@@ -79,11 +79,12 @@ public class RegisterManager
 		// Runs on every login response, whether it succeeds or fails.
 		Persistent.Instance.gameData.UpdateFirstTimeOpened(false);
 
-		JsonData response = JsonMapper.ToObject (data);
-		string login = response ["login"].ToString ();
+		// No data (the call failed) is a failed login with no code, so it shows the timeout text.
+		JsonData response = string.IsNullOrEmpty (data) ? null : JsonMapper.ToObject (data);
+		string login = response == null ? "False" : response ["login"].ToString ();
 		// The response must hold "login" and a numeric "errCode". If errCode is missing or not a
 		// number, int.Parse or the lookup throws.
-		int errCode = int.Parse (response ["errCode"].ToString ());
+		int errCode = response == null ? -1 : int.Parse (response ["errCode"].ToString ());
 
 		// Only the exact string "True" counts as a successful login.
 		if (login.Equals ("True") && login != null) {
@@ -298,8 +299,10 @@ public class RegisterManager
 			break;
 		}
 
-		// Runs for every error value, including ones with no case.
-		Persistent.Instance.UIMenuManager.loading_menu.SetActive (false);
+		// Runs for every error value, including ones with no case; outside the Menu there may be no
+		// loading menu.
+		if (Persistent.Instance.UIMenuManager != null && Persistent.Instance.UIMenuManager.loading_menu != null)
+			Persistent.Instance.UIMenuManager.loading_menu.SetActive (false);
 	}
 
 	/// <summary>

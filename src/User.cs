@@ -47,7 +47,7 @@ public class User
     public string[] missionsDownloadedOnDevice;
     public List<Mission> missionsAccess;
 
-    static string[] devicesList;
+    string[] devicesList;
 
     //VERIFY IF USER REACHED THE LIMIT FOR DEVCIES
     public bool limitDevicesReached;
@@ -158,7 +158,8 @@ public class User
     public void AddDevices(string deviceName)
     {
         if (devicesList == null) return;
-        List<string> convertArray = new List<string> { deviceName };
+        List<string> convertArray = SolsaVo.Generic.ArrayToList(devicesList);
+        convertArray.Add(deviceName);
         devicesList = SolsaVo.Generic.ListToArray(convertArray);
     }
 
@@ -204,7 +205,8 @@ public class User
         {
             Persistent.Instance.gameData.UpdateUserLimitDevices(false);
         }
-        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Menu"))
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Menu")
+            && Persistent.Instance.UIMenuManager != null && Persistent.Instance.UIMenuManager.loading_menu != null)
             Persistent.Instance.UIMenuManager.loading_menu.SetActive(false);
     }
 
@@ -232,7 +234,8 @@ public class User
                 convertArray = SolsaVo.Generic.ArrayToList(missionsDownloadedOnDevice);
             }
 
-            convertArray.Add(missionID);
+            if (!convertArray.Contains(missionID))
+                convertArray.Add(missionID);
             missionsDownloadedOnDevice = SolsaVo.Generic.ListToArray(convertArray);
         }
 

@@ -25,6 +25,20 @@ public class AccountTests : MenuTest
     }
 
     [Fact]
+    public void ALoginThatFailsAtTheServerOrOnTheWayShowsTheFailure()
+    {
+        backEnd.functions["AuthLoginSchool"] = request => throw new System.InvalidOperationException("database down");
+        LogIn("ana@example.org", "pw");
+        var error = Find("UIE - LoginFlow/content/errorText").GetComponent<Text>();
+        Assert.Equal("Cannot reach the server. Please try again.", error.text);
+        backEnd.Stop();   // the server gone after the connection check: the call itself fails
+        backEnd = null;
+        LogIn("ana@example.org", "pw");
+        Assert.Equal("Cannot reach the server. Please try again.", error.text);
+        Assert.False(Persistent.Instance.gameData.session);
+    }
+
+    [Fact]
     public void AnUnknownEmailShowsNotRegistered()
     {
         LogIn("nobody@example.org", "x");
@@ -100,6 +114,24 @@ public class AccountTests : MenuTest
         Click("UIE - ResetPassword/content/UIB - ok");
         Engine.Run(3f);
         Assert.NotNull(Find("UIE - ResetPasswordInfo"));
+    }
+
+    [Fact]
+    public void AResetPasswordLeftUnansweredAfterAnEarlierErrorShowsTheTimeout()
+    {
+        PassGate();
+        Click("UIE - LoginFlow/content/UIB - forgot password");
+        var field = Find("UIE - ResetPassword/content/EmailFieldResetPassword").GetComponent<InputField>();
+        var error = Find("UIE - ResetPassword").transform.Find("content/ErrorResetPassword");
+        field.text = "ben";
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Assert.Equal("The email is not valid.", error.GetComponent<Text>().text);
+        backEnd.functions["AuthLostPasswordSchool"] = request => throw new System.InvalidOperationException("mail service down");
+        field.text = "ben@example.org";
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Engine.Run(3f);
+        Assert.Equal("Cannot reach the server. Please try again.", error.GetComponent<Text>().text);
+        Assert.True(field.interactable);
     }
 
     [Fact]
