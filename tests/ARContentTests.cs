@@ -71,6 +71,38 @@ public class ARContentTests : MenuTest
         TrackerStandIn.Report("target_video", false);
         Engine.Frame();
         Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
+        TrackerStandIn.Report("target_dialogue", true);   // the lost video holds the other targets no longer
+        Engine.Run(9f);
+        Assert.Equal("Press W to win each level, or L to give up.", GuideText);
+    }
+
+    [Fact]
+    public void AVideoTargetWithoutItsPlayerStillHoldsTheOtherTargets()
+    {
+        Enter("EMPTYEXAMPLE");
+        Object.Destroy(GameObject.Find("ImageTargetVideo").GetComponentInChildren<MediaPlayerCtrl>());
+        Engine.Frame();
+        TrackerStandIn.Report("target_video", true);
+        TrackerStandIn.Report("target_dialogue", true);
+        Engine.Run(9f);
+        Assert.Null(GameObject.Find("Canvas/Image"));   // no talk started on top of the video target
+    }
+
+    [Fact]
+    public void ATargetLostWhileAnotherOnesTalkRunsLeavesThatTalk()
+    {
+        Enter("GAMEEXAMPLE");
+        TrackerStandIn.Report("target_dialogue", true);
+        Engine.Run(9f);
+        TrackerStandIn.Report("target_speech", true);    // ignored: the dialogue holds the targets
+        Engine.Frame();
+        TrackerStandIn.Report("target_speech", false);
+        Engine.Frame();
+        Assert.NotNull(GameObject.Find("Canvas/Image"));
+        TrackerStandIn.Report("target_school", true);    // still ignored
+        Engine.Frame();
+        Option(1);
+        Assert.Equal("Let's go!", GuideText);
     }
 
     [Fact]

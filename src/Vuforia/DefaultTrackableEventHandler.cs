@@ -26,6 +26,8 @@ namespace Vuforia
 
         private bool game = false;
         private bool firstgame = true;
+        // True while this target's content holds Persistent.Instance.dialog.
+        private bool holdsDialog = false;
 
         #endregion // PRIVATE_MEMBER_VARIABLES
 
@@ -156,8 +158,8 @@ namespace Vuforia
                         {
                             EventServer.StartVideo(Persistent.Instance.Mission);
                             scMedia.Play();
+                            scMedia.m_bAutoPlay = true;
                         }
-                        scMedia.m_bAutoPlay = true;
                         Persistent.Instance.dialog = true;
                         break;
                     }
@@ -187,14 +189,16 @@ namespace Vuforia
                 default:
                     break;
             }
+            holdsDialog = Persistent.Instance.dialog;
         }
 
         private void OnTrackingLost()
         {
-            // Losing a target does nothing unless content is active. Renderers and colliders are
-            // hidden only in that case.
-            if (!Persistent.Instance.dialog)
+            // Losing a target does nothing unless its own content holds the lock. Renderers and
+            // colliders are hidden only in that case.
+            if (!holdsDialog)
                 return;
+            holdsDialog = false;
 
             Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
             Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);
@@ -260,7 +264,7 @@ namespace Vuforia
                             scMedia.Pause();
                             EventServer.EndVideo(Persistent.Instance.Mission);
                         }
-                      
+                        Persistent.Instance.dialog = false;
 
                         break;
                     }
