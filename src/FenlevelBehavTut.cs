@@ -51,6 +51,9 @@ public class FenlevelBehavTut : MonoBehaviour
 	public int canvasEditorWidth=619;
 	public int canvasEditorHeight=387;
 	private string code;
+	// True while the first entry waits for its timed advance; a button that advances first
+	// clears it.
+	private bool firstWaiting;
 
 
 	private void Awake()
@@ -118,6 +121,7 @@ public class FenlevelBehavTut : MonoBehaviour
 
 	private IEnumerator SeguentLocucio(int loc, string nextText)
 	{
+		firstWaiting = false;
 		RemoveButtons();
 		this.DesactivaAnimacio ();
 		locNumber++;
@@ -155,11 +159,13 @@ public class FenlevelBehavTut : MonoBehaviour
 				string Anim = behavior[locNumber].getAnimationT()[loc];
 				animator.SetBool(Anim, true);
 			}
-			// The first entry types nothing. Wait shows Next and advances after 5 seconds.
+			// The first entry types nothing. Wait shows Next and advances after 5 seconds, unless
+			// its button advances first.
 			if (locNumber == 0) {
 				TextPanel.enabled = false;
 				optionButtons.SetActive (false);
 				GamesManager.FenlevelIsTalking (false);
+				firstWaiting = true;
 				StartCoroutine(Wait(5f));
 			} 
 			else {
@@ -405,7 +411,9 @@ public class FenlevelBehavTut : MonoBehaviour
 	{
 		yield return new WaitForSeconds (time);
 		Next.SetActive (true);
-		StartCoroutine (SeguentLocucio (0));
+		if (firstWaiting) {
+			StartCoroutine (SeguentLocucio (0));
+		}
 	}
 
 

@@ -47,6 +47,9 @@ public class FenlevelBehavior : MonoBehaviour
 
 	private string code;
 	private bool[][] answersdone;
+	// True while the first entry waits for its timed advance; a button that advances first
+	// clears it.
+	private bool firstWaiting;
 
 
 	private void Awake()
@@ -116,6 +119,7 @@ public class FenlevelBehavior : MonoBehaviour
 
 	private IEnumerator SeguentLocucio(int loc)
 	{
+		firstWaiting = false;
 		this.DesactivaAnimacio ();
 		RemoveButtons();
 		locNumber++;
@@ -160,10 +164,11 @@ public class FenlevelBehavior : MonoBehaviour
 				string Anim = behavior[this.which][locNumber].getAnimation()[loc];
 				animator.SetBool(Anim, true);
 			}
-			// The first entry types nothing and advances after 5 seconds.
+			// The first entry types nothing and advances after 5 seconds, or earlier by its button.
 			if (locNumber == 0) {
 				TextPanel.enabled = false;
 				optionButtons.SetActive (false);
+				firstWaiting = true;
 				StartCoroutine(Wait(5f));
 			} 
 			else {
@@ -378,6 +383,8 @@ public class FenlevelBehavior : MonoBehaviour
 	{
 		yield return new WaitForSeconds (time);
 		Next.SetActive (true);
-		StartCoroutine (SeguentLocucio (0));
+		if (firstWaiting) {
+			StartCoroutine (SeguentLocucio (0));
+		}
 	}
 }

@@ -106,6 +106,25 @@ public class ARContentTests : MenuTest
     }
 
     [Fact]
+    public void TheFirstEntrysGoButtonAdvancesOnlyOnce()
+    {
+        Enter("GAMEEXAMPLE");
+        TrackerStandIn.Report("target_dialogue", true);
+        Engine.Run(2f);   // the first entry, which types nothing and waits 5 seconds
+        Go();
+        Engine.Run(3f);   // past those 5 seconds
+        Assert.Equal("Shall we play, Earthling?", GuideText);
+        Assert.Equal(3, GameObject.Find("Canvas/OptionButtons").transform.childCount);
+        TrackerStandIn.Report("target_dialogue", false);
+        TrackerStandIn.Report("target_game", true);       // the game's guide has the same first entry
+        Engine.Run(2f);
+        Go();
+        Engine.Run(3f);
+        Assert.Equal("Shall we play, Earthling?", GuideText);
+        Assert.False(GamesManager.Instance.playing);
+    }
+
+    [Fact]
     public void TheFindACodeHintShowsUntilATargetIsFound()
     {
         Enter("EMPTYEXAMPLE");
