@@ -14,13 +14,16 @@ public class FindQRCanvasScript : MonoBehaviour
     public GameObject findQRUI;
 
 	private bool readyToTrack = false;
+	// True while EnableQRUICorroutine waits to show the prompt.
+	private bool enablingQRUI = false;
 
 	void Update () {
 		if (!readyToTrack) {
 			return;
 		}
 
-		if (enabledMarkers.Count == 0 && !findQRUI.activeInHierarchy) {
+		if (enabledMarkers.Count == 0 && !findQRUI.activeInHierarchy && !enablingQRUI) {
+			enablingQRUI = true;
 			StartCoroutine (EnableQRUICorroutine ());
 
 		} else if (enabledMarkers.Count != 0 && findQRUI.activeInHierarchy) {
@@ -34,6 +37,13 @@ public class FindQRCanvasScript : MonoBehaviour
         yield return new WaitForSeconds((float)(firstMarkFound ? 8 : 1));
         firstMarkFound = true;
         findQRUI.SetActive(true);
+        enablingQRUI = false;
+    }
+
+    // Disabling stops the coroutine, so the prompt is waited for again once enabled.
+    void OnDisable()
+    {
+        enablingQRUI = false;
     }
 
 	public void SetReadyToTrack(bool readyToTrack) {
@@ -45,9 +55,12 @@ public class FindQRCanvasScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Duplicates are ignored, so a single loss removes the marker.
+	/// Duplicates are ignored, so a single loss removes the marker. A prompt still waiting to show
+	/// is cancelled.
 	/// </summary>
 	public void TrackingFound(string marker) {
+		StopAllCoroutines ();
+		enablingQRUI = false;
 		if (!enabledMarkers.Contains (marker)) {
 			enabledMarkers.Add (marker);
 		}

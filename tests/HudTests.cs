@@ -45,7 +45,7 @@ public class HudTests : EngineTest
     }
 
     [Fact]
-    public void FindCodeHintShowsOneSecondAfterTrackingStartsAndHidesOnAMarker()
+    public void FindCodeHintShowsOneSecondAfterTrackingStartsHidesOnAMarkerAndWaitsEightSecondsAfterALoss()
     {
         var hint = new GameObject("FindQR");
         hint.SetActive(false);
@@ -61,5 +61,14 @@ public class HudTests : EngineTest
         finder.TrackingFound("marker");
         Engine.Run(1.5f);
         Assert.False(hint.activeSelf);
+        finder.TrackingLost("marker");
+        Engine.Run(2f);
+        finder.TrackingFound("marker");     // found again before the hint's 8 seconds
+        Engine.Run(1f);
+        finder.TrackingLost("marker");
+        Engine.Run(6f);
+        Assert.False(hint.activeSelf);      // 8 seconds from the last loss, not the first
+        Engine.Run(2.5f);
+        Assert.True(hint.activeSelf);
     }
 }
