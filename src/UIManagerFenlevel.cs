@@ -86,8 +86,14 @@ public class UIManagerFenlevel
         }
     }
 
+    /// <summary>
+    /// The pop-ups are the scene's own and shown again by later scans, so the current one is
+    /// hidden, not destroyed.
+    /// </summary>
     public void CloseCurrentQRFlowPopup(){
-        UnityEngine.Object.Destroy(currentFlowRPopup);
+        if (currentFlowRPopup != null){
+            currentFlowRPopup.SetActive(false);
+        }
     }
 
     /// <summary>
@@ -102,6 +108,7 @@ public class UIManagerFenlevel
         switch (popup){
             case QRFlowPopups.DownLoadUnknownMission:
                 ActivatePopUpDownloadMission();
+                currentFlowRPopup = missionQRFlowFather.transform.Find("UIE - MissionToDownload").gameObject;
                 break;
             
             case QRFlowPopups.KnownMissionReady:
@@ -115,6 +122,7 @@ public class UIManagerFenlevel
                 // Mission data is loaded after the ready pop-up is shown, so the pop-up can appear
                 // before its contents are filled.
                 knownMissionReady.GetComponent<MissionLoader>().LoadMissionData();
+                currentFlowRPopup = knownMissionReady;
                 break;
 
             case QRFlowPopups.UnknownMissionNotAvailable:
@@ -126,6 +134,7 @@ public class UIManagerFenlevel
                 DoozyUI.UIManager.HideUiElement("MissionDownloadedPopUp", "Fenlevel UI", true);
 
                 DoozyUI.UIManager.ShowUiElement("UnknownMissionNotAvailable", "Fenlevel UI", false);
+                currentFlowRPopup = unknownMissionNotAvailable;
                 break;
         }
     }
