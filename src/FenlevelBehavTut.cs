@@ -431,11 +431,11 @@ public class FenlevelBehavTut : MonoBehaviour
 		}
 		if (opt == 0) {
 			// Finish jumps into the tail entries that offset kept out of the normal run.
-			// SeguentLocucio adds one first, so with 10 entries a 0 result shows entry 7, and any
-			// other result shows entry 6 with its buttons taken from entry 7.
-			locNumber = behavior.Count - 4;
+			// SeguentLocucio adds one first, so with 10 entries and 4 held back a 0 result shows
+			// entry 7, and any other result shows entry 6 with its buttons taken from entry 7.
+			locNumber = behavior.Count - offset;
 		} else {
-			locNumber = behavior.Count - 5;
+			locNumber = behavior.Count - offset - 1;
 			good=true;
 		}
 		GamesManager.Instance.FinishGame (opt == 0);

@@ -60,9 +60,7 @@ public class TestModalWindow : MonoBehaviour
 			//for each dialog
 			for (int j = 0; j< jsonvale["Talks"][i]["Pages"].Count; j++)
 			{
-				// Index i names the entry just added only when Interactions was empty before
-				// parsing.
-				Interactions[i].Text.Add(jsonvale["Talks"][i]["Pages"][j]["Text"].ToString());
+				parsejsonT.Text.Add(jsonvale["Talks"][i]["Pages"][j]["Text"].ToString());
 			}
 		}
 

@@ -40,11 +40,6 @@ public class Tutorial : MonoBehaviour
 		}
 	}
 
-	private void Start(){
-		// Rebuilds the texts whenever localization finishes.
-		EventServer.EndLocalizerEvent += updateTutorialText;
-	}
-
 	public void NextPage ()
 	{
 		// The last page is 5 for premium and 4 for free, one less than the Explanations count.
@@ -138,10 +133,11 @@ public class Tutorial : MonoBehaviour
 		}
 	}
 
-	private void OnEnabled(){
+	// Rebuilds the texts whenever localization finishes, while the tutorial is enabled.
+	private void OnEnable(){
 		EventServer.EndLocalizerEvent += updateTutorialText;
 	}
-	private void OnDisabled(){
+	private void OnDisable(){
 		EventServer.EndLocalizerEvent -= updateTutorialText;
 
 	}

@@ -40,11 +40,6 @@ public class TutorialSchool : MonoBehaviour
         videoControler.Load("tutorial_" + currentPage + ".mp4");
     }
 
-    void Start()
-    {
-        EventServer.EndLocalizerEvent += updateTutorialText;
-    }
-
 
     public void videoEnded()
     {
@@ -113,12 +108,12 @@ public class TutorialSchool : MonoBehaviour
         }
     }
 
-    void OnEnabled()
+    void OnEnable()
     {
         EventServer.EndLocalizerEvent += updateTutorialText;
     }
 
-    void OnDisabled()
+    void OnDisable()
     {
         EventServer.EndLocalizerEvent -= updateTutorialText;
     }
