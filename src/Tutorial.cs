@@ -40,6 +40,11 @@ public class Tutorial : MonoBehaviour
 		}
 	}
 
+	private void Start(){
+		// Rebuilds the texts whenever localization finishes.
+		EventServer.EndLocalizerEvent += updateTutorialText;
+	}
+
 	public void NextPage ()
 	{
 		// The last page is 5 for premium and 4 for free, one less than the Explanations count.
@@ -133,11 +138,11 @@ public class Tutorial : MonoBehaviour
 		}
 	}
 
-	// Rebuilds the texts whenever localization finishes, while the tutorial is enabled.
-	private void OnEnable(){
+	private void OnEnabled(){
 		EventServer.EndLocalizerEvent += updateTutorialText;
 	}
-	private void OnDisable(){
+	// Start listens to the localizer; the tutorial stops listening when its scene goes.
+	private void OnDestroy(){
 		EventServer.EndLocalizerEvent -= updateTutorialText;
 
 	}

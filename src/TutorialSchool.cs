@@ -40,6 +40,11 @@ public class TutorialSchool : MonoBehaviour
         videoControler.Load("tutorial_" + currentPage + ".mp4");
     }
 
+    void Start()
+    {
+        EventServer.EndLocalizerEvent += updateTutorialText;
+    }
+
 
     public void videoEnded()
     {
@@ -108,12 +113,13 @@ public class TutorialSchool : MonoBehaviour
         }
     }
 
-    void OnEnable()
+    void OnEnabled()
     {
         EventServer.EndLocalizerEvent += updateTutorialText;
     }
 
-    void OnDisable()
+    // Start listens to the localizer; the tutorial stops listening when its scene goes.
+    void OnDestroy()
     {
         EventServer.EndLocalizerEvent -= updateTutorialText;
     }
