@@ -141,7 +141,8 @@ public class Tutorial : MonoBehaviour
 	private void OnEnabled(){
 		EventServer.EndLocalizerEvent += updateTutorialText;
 	}
-	private void OnDisabled(){
+	// Start listens to the localizer; the tutorial stops listening when its scene goes.
+	private void OnDestroy(){
 		EventServer.EndLocalizerEvent -= updateTutorialText;
 
 	}

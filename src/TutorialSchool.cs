@@ -118,7 +118,8 @@ public class TutorialSchool : MonoBehaviour
         EventServer.EndLocalizerEvent += updateTutorialText;
     }
 
-    void OnDisabled()
+    // Start listens to the localizer; the tutorial stops listening when its scene goes.
+    void OnDestroy()
     {
         EventServer.EndLocalizerEvent -= updateTutorialText;
     }
