@@ -148,9 +148,9 @@ public class MemoryController : MonoBehaviour {
         switch (nextState) {
             case FlowStates.Initialize:
                 // While initializing, the first click starts the reveal instead of flipping a
-                // card; nextState stays Initialize until the reveal ends, so repeated clicks each
-                // start another reveal.
-                GamesManager.Instance.ManagerLoader.StartCoroutine(FirstShowCorroutine());
+                // card; nextState stays Initialize until the reveal ends, and the reveal clears
+                // firstTimeShowed at once, so later clicks start no other reveal.
+                if (firstTimeShowed) GamesManager.Instance.ManagerLoader.StartCoroutine(FirstShowCorroutine());
                 return false;
         }
         if (flippedCards.Count < AmountOfEqualCards) {
@@ -193,17 +193,15 @@ public class MemoryController : MonoBehaviour {
             parentList.Add(target);
         }
 	
-		// Halving the spot count assumes pairs; with AmountOfEqualCards above 2 the inner loop
-		// draws more spots than exist, e.g. 6 spots give 3 aspects times 3 cards = 9 draws.
-		int createNumber = parentList.Count / 2;
+		// Each aspect takes AmountOfEqualCards spots, e.g. 6 spots give 2 aspects times 3 cards.
+		int createNumber = parentList.Count / AmountOfEqualCards;
 	
 		for (int i = 0; i < createNumber; i++){
 			GameObject toCopy = GamesManager.Instance.GetCurrentGame<MemoryGame>().Aspects[i];
             for (int j = 0; j < AmountOfEqualCards; j++)
             {
-                // Random.Range with float arguments can return the upper bound, so the cast index
-                // stays within 0..Count-1 as the list shrinks.
-                int rIndex = (int)getRandomCasted(0, parentList.Count - 1);
+                // Every remaining spot, 0..Count-1, is drawn with the same chance as the list shrinks.
+                int rIndex = (int)getRandomCasted(0, parentList.Count);
                 MemoryAgent agent = parentList[rIndex].GetComponentInChildren<MemoryAgent>();
                 GameObject.Instantiate(toCopy, agent.Aspect.transform, false);
                 agent.CardIndex = i;
@@ -221,10 +219,10 @@ public class MemoryController : MonoBehaviour {
         // The generator is reseeded on every call from a fixed seed list plus whole seconds of
         // game time, so draws within the same second follow a repeatable sequence.
         Random.InitState(randomSeeds[randomIndex++] + (int)Time.time);
-        float returnValue = Random.Range(min, max);
-        // The modulus is Length - 1, so with 10 seeds the index cycles 0..8 and the last seed is
-        // never used.
-        randomIndex %= (randomSeeds.Length - 1);
+        // The int overload leaves max out, so a whole number min..max-1 comes back.
+        float returnValue = Random.Range((int)min, (int)max);
+        // With 10 seeds the index cycles 0..9.
+        randomIndex %= randomSeeds.Length;
         return returnValue;
     }
 

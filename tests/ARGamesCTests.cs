@@ -61,22 +61,55 @@ public class ARGamesCTests : MenuTest
         Engine.Run(4.5f);
         Assert.Equal("Level 2!", ScreenText);
         Engine.Run(1.5f);
-        // Level 2 deals faces 1 at spots 1 and 3, faces 2 at spots 2 and 4 (the draws are seeded).
+        // Level 2 deals two faces onto its four spots: one spot has Spot1's face, two the other (the draws
+        // are seeded from a table whose place the other Memory games move on).
+        System.Func<string, int> face = spot => InScene("Memory", spot + "/Card").GetComponent<MemoryAgent>().CardIndex;
+        var spots = new[] { "Spot2", "Spot3", "Spot4" };
+        string match = System.Array.Find(spots, spot => face(spot) == face("Spot1")), wrong = System.Array.Find(spots, spot => face(spot) != face("Spot1"));
         Press("Memory", "Spot1/Card");
         Engine.Run(1.5f);
         Press("Memory", "Spot1/Card");
-        Press("Memory", "Spot2/Card");
+        Press("Memory", wrong + "/Card");
         Engine.Run(1.5f);
         Assert.True(InScene("Memory", "Spot1/Card/Locked").activeSelf);
-        Assert.True(InScene("Memory", "Spot2/Card/Locked").activeSelf);
+        Assert.True(InScene("Memory", wrong + "/Card/Locked").activeSelf);
         Press("Memory", "Spot1/Card");
-        Press("Memory", "Spot3/Card");
+        Press("Memory", match + "/Card");
         Engine.Run(1.5f);
-        Assert.True(InScene("Memory", "Spot3/Card/Deleting").activeSelf);
+        Assert.True(InScene("Memory", match + "/Card/Deleting").activeSelf);
         Assert.True(GamesManager.Instance.playing);
         // The time (20 s) runs out with a pair left: the loss.
         Engine.Run(22f);
         Assert.Equal("Oh no, the time ran out. Try again!", GuideText);
+    }
+
+    [Fact]
+    public void MemoryDealsAsManyCardsOfAFaceAsAreSetAndATapOnASpareCardStartsNoSecondReveal()
+    {
+        Play("MEMORY");
+        Press("Memory", "Spot1/Card");
+        Engine.Run(1.5f);
+        Press("Memory", "Spot1/Card");
+        Press("Memory", "Spot2/Card");
+        // Three cards of a face, as the inspector may set: level 2's four spots take one face, the fourth card stays spare.
+        GamesManager.Instance.GetCurrentGame<MemoryGame>().gameController.AmountOfEqualCards = 3;
+        Engine.Run(6f);
+        Assert.Equal(1, Level);
+        var spots = new System.Collections.Generic.List<string> { "Spot1", "Spot2", "Spot3", "Spot4" };
+        string spare = spots.Find(spot => InScene("Memory", spot + "/Card/Released/card/Aspect").transform.childCount == 0);
+        spots.Remove(spare);
+        // The spare card, tapped during the 1 s reveal, starts no second reveal, whose end would turn back a card flipped since.
+        Press("Memory", spots[0] + "/Card");
+        Engine.Run(0.4f);
+        Press("Memory", spare + "/Card");
+        Engine.Run(0.6f);
+        Press("Memory", spots[0] + "/Card");
+        Engine.Run(0.6f);
+        Assert.True(InScene("Memory", spots[0] + "/Card/Released").activeSelf);
+        Press("Memory", spots[1] + "/Card");
+        Press("Memory", spots[2] + "/Card");
+        Engine.Run(4.5f);
+        Assert.Equal("Every pair found!", ScreenText);
     }
 
     /// <summary>
