@@ -115,8 +115,8 @@ public class Runner3DObstacle : MonoBehaviour
         // Range(int, int) excludes the max, giving whole numbers 0..99; a prob of 30 passes on 30
         // of 100 values.
         float ran = Random.Range(0,100);
-        // Wraps with Length-1, so randomIndex cycles 0..8 and the last seed is never used.
-        randomIndex%=randomSeeds.Length-1;
+        // Wraps with Length, so randomIndex cycles 0..9 and every seed is used.
+        randomIndex%=randomSeeds.Length;
         return ran < prob;
     }
 }

@@ -231,9 +231,9 @@ public class WhackAgent : MonoBehaviour
 
     void OnMouseDown()
     {
-        // Taps count in every state except Hide and Crashed, so agents still going up or down can
-        // be hit.
-        if(currentState!=WhackAgentState.Crashed && currentState!=WhackAgentState.Hide)
+        // Taps count in every state except Hide, Crashed and End, so agents still going up or down
+        // can be hit, and one that is done scores no more.
+        if(currentState!=WhackAgentState.Crashed && currentState!=WhackAgentState.Hide && currentState!=WhackAgentState.End)
             ChangeState(WhackAgentState.Crashed);
     }
 

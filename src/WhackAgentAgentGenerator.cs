@@ -140,7 +140,7 @@ public class WhackAgentAgentGenerator : MonoBehaviour
         UnityEngine.Random.InitState(randomSeeds[randomIndex++] + (int)UnityEngine.Time.time);
         // The int overload returns 0 to 99.
         float prob2 = UnityEngine.Random.Range(0, 100);
-        randomIndex %= randomSeeds.Length-1;
+        randomIndex %= randomSeeds.Length;
         return prob2 < prob;
     }
 
@@ -148,7 +148,7 @@ public class WhackAgentAgentGenerator : MonoBehaviour
     {
         UnityEngine.Random.InitState(randomSeeds[randomIndex++] + (int)UnityEngine.Time.time);
         float prob2 = (float)UnityEngine.Random.Range(min, max);
-        randomIndex %= randomSeeds.Length - 1;
+        randomIndex %= randomSeeds.Length;
         return prob2;
     }
 
