@@ -81,8 +81,9 @@ public class Runner3DWheelController : MonoBehaviour
 
     void InitState()
     {
-        // lerpTime is never reset here, so a later restart of Init continues from the accumulated
-        // time and reaches the target sooner.
+        // Each entry into Init starts the ramp again from zero time.
+        if (onEnter)
+            lerpTime = 0.0f;
         lerpTime += Time.deltaTime;
         // Lerp's t clamps at 1, so once lerpTime reaches initLerpVelocityTime the speed equals the
         // target and Running begins.
@@ -102,9 +103,10 @@ public class Runner3DWheelController : MonoBehaviour
 
     void CrashedState()
     {
-        // Applied every frame while Crashed, so the target shrinks geometrically; with factor 0.9
-        // over 10 frames it falls to about 35%.
-        torqueSpeedTarget *= crashSpeedReductionFactor;
+        // Applied once per crash, on entry, so a factor of 0.9 takes 10% off the target whatever
+        // the frame rate or the crash's length.
+        if (onEnter)
+            torqueSpeedTarget *= crashSpeedReductionFactor;
     }
 
     void StoppedState()
