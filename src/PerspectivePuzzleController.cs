@@ -59,6 +59,8 @@ public class PerspectivePuzzleController: MonoBehaviour {
             // The state leaves Play before the coroutine starts, so Update stops checking and the
             // win cannot fire twice.
             nextState = FlowStates.NextLevel;
+            // The timer stops too, so its end can't start a loss after the win.
+            currentTimerUI.StopTimer();
             // Coroutines run on the manager's loader, so they keep running when this component is
             // disabled or destroyed.
             GamesManager.Instance.ManagerLoader.StartCoroutine(WinCorroutine());
@@ -66,6 +68,7 @@ public class PerspectivePuzzleController: MonoBehaviour {
         // Check lose condition  
         else if ( CheckLoseCondition() ) {
             nextState = FlowStates.Lose;
+            currentTimerUI.StopTimer();
             GamesManager.Instance.ManagerLoader.StartCoroutine(LoseCorroutine());
         }
     }
