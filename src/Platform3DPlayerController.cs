@@ -72,8 +72,12 @@ public class Platform3DPlayerController : MonoBehaviour {
             fsm.Add(PlayerStates.Idle, Idle);
             fsm.Add(PlayerStates.Stoped, Stoped);
         }
+        // The aspect shown before (running, won) goes, the idle one shows, and so does no slow.
+        if (currentAspect) currentAspect.SetActive(false);
         currentAspect = IdleAspect;
+        currentAspect.SetActive(true);
         externalState = PlayerExternalState.Free;
+        SlowAspect.SetActive(false);
         ChangeState(PlayerStates.Idle);
         // gameController is assigned after the Idle state is set, which works only because state
         // handlers run no earlier than the next FixedUpdate.
@@ -154,8 +158,9 @@ public class Platform3DPlayerController : MonoBehaviour {
         if (!gameController.rightPressed) {
             ChangeState(PlayerStates.Fall);
         }
-        // Jump also ends at the apex, once upward speed drops below 0.1.
-        if (GetComponent<Rigidbody>().velocity.y < 0.1) {
+        // Jump also ends at the apex, once upward speed drops below 0.1; the impulse shows in the
+        // velocity only after the step it is added in, so that step is not checked.
+        if (!onEnter && GetComponent<Rigidbody>().velocity.y < 0.1) {
             ChangeState(PlayerStates.Fall);
         }
     }
@@ -271,9 +276,8 @@ public class Platform3DPlayerController : MonoBehaviour {
     private void UpdateVerticalMovement() {
         Rigidbody rb = GetComponent<Rigidbody>();
         var slow = externalState != PlayerExternalState.Free ? gameController.GetSlowFactor() : 1;
-        // Adds current y velocity again rather than preserving it. The clamp below then caps total
-        // speed at upDownSpeed.
-        rb.AddForce(new Vector3(0, rb.velocity.y, gameController.verticalMovement * upDownSpeed * slow), ForceMode.VelocityChange);
+        // The y velocity is kept as it is. The clamp below then caps total speed at upDownSpeed.
+        rb.AddForce(new Vector3(0, 0, gameController.verticalMovement * upDownSpeed * slow), ForceMode.VelocityChange);
         // Speed above upDownSpeed is rescaled to exactly upDownSpeed, keeping direction, e.g.
         // speed 3 with upDownSpeed 1 becomes 1.
         if (rb.velocity.magnitude > upDownSpeed) {
