@@ -138,10 +138,9 @@ public class Controller : MonoBehaviour
         Debug.DrawRay(ray.origin, ray.direction * 100000, Color.green);
 
         // GetMouseButton is true every frame while held, so dragging keeps retargeting and
-        // restarting the walk animation.
-        if (Input.GetMouseButton(0))
+        // restarting the walk animation; a ray that hits nothing leaves the walk as it is.
+        if (Input.GetMouseButton(0) && Physics.Raycast(ray, out hit))
         {
-            Physics.Raycast(ray, out hit);
 
             hitAux = new Vector3(hit.point.x, this.transform.position.y, hit.point.z);
             startTime = Time.time;
@@ -160,8 +159,8 @@ public class Controller : MonoBehaviour
             // the walk eases in. Example: speed 0.1, length 2, after 1 s each step closes 5% of
             // the gap.
             float distanceCovered = (Time.time - startTime) * movementSpeed;
-            // A tap right on the player gives journeyLength 0 and an infinite or NaN fraction.
-            fracJourney = distanceCovered / journeyLength;
+            // A tap right on the player gives journeyLength 0: the player is there already.
+            fracJourney = journeyLength > 0 ? distanceCovered / journeyLength : 1f;
             transform.position = Vector3.LerpUnclamped(transform.position, hitAux, fracJourney);
             
             if (Vector3.Distance(this.transform.position, hitAux) < 0.01)
@@ -303,21 +302,19 @@ public class Controller : MonoBehaviour
     IEnumerator WaitDisOk()
     {
         this.Fenlevel.enabled = true;
-        // Each call resets the shared countdown to 3 seconds; an earlier coroutine then finishes
-        // on the same counter.
-        timeToWait = 3f;
+        // Each call sets the shared end of the wait to 3 seconds from now; an earlier coroutine
+        // then waits for the same, later end.
+        timeToWait = Time.time + 3f;
         yield return new WaitUntil(waitingForTime);
-        if (this.timeToWait <= 0f)
+        if (this.timeToWait <= Time.time)
         {
             this.Fenlevel.enabled = false;
         }
     }
     private bool waitingForTime()
     {
-        // Every waiting coroutine subtracts deltaTime, so two overlapping waits empty the counter
-        // about twice as fast.
-        this.timeToWait -= Time.deltaTime;
-        return timeToWait <= 0f;
+        // Waiting coroutines only read the shared end, so overlapping waits don't shorten it.
+        return timeToWait <= Time.time;
     }
 
 }

@@ -203,9 +203,8 @@ public class EventController : MonoBehaviour
             }
             else
             {
-                // now holds the deltaTime of the frame the level started, so each frame takes that
-                // fixed extra amount as well as the frame's own time.
-                timer = timer - Time.deltaTime - now;
+                // Each frame takes its own time off the clock.
+                timer = timer - Time.deltaTime;
                 // The fill goes from 1 at 300 seconds down to 0.
                 float shof = (timer / 300);
                 time.fillAmount = shof;

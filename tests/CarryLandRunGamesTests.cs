@@ -53,10 +53,34 @@ public class CarryLandRunGamesTests : MenuTest
     }
 
     [Fact]
+    public void ThirdPersonStaysForATapOffTheGroundAndKeepsItsSignThreeSecondsAfterTheLastDelivery()
+    {
+        Play("THIRDPERSON");
+        var player = GameObject.Find(TP + "Player").transform;
+        Input.Tap(960, 727);
+        Engine.Run(5f);
+        // Right of the ground (x = 9) the ray meets no collider: the player stays at 0,0,2.
+        Input.Tap(1800, 540);
+        Engine.Run(3f);
+        Assert.True(Vector3.Distance(player.position, new Vector3(0, 0, 2)) < 0.1f);
+        // A wrong delivery's sign, then a right one's a second later: the sign stays 3 s after the last.
+        var sign = GameObject.Find("Canvas/third(Clone)/Ok").GetComponent<Image>();
+        Touch(TP + "Player", "ImageTargetGame/1_1(Clone)");
+        Touch(TP + "Player", TP + "3(Clone)/Cylinder06", 1f);
+        Touch(TP + "Player", TP + "1(Clone)/Cylinder06", 2.5f);
+        Assert.True(sign.enabled);
+        Engine.Run(1f);
+        Assert.False(sign.enabled);
+    }
+
+    [Fact]
     public void ThirdPersonClockEndsTheGameWithTheGuidesFinishZero()
     {
         Play("THIRDPERSON");
+        // The clock runs 300 s at the frames' own pace: at half time the game still plays.
         Engine.Run(152f);
+        Assert.True(GamesManager.Instance.playing);
+        Engine.Run(150f);
         Assert.False(GamesManager.Instance.playing);
         Assert.Equal("Time is up. Try again!", GuideText);
     }
@@ -69,7 +93,10 @@ public class CarryLandRunGamesTests : MenuTest
         Play("NEWTHIRDPERSON");
         // A tap on the ground at 0,0,2 (seen from the AR camera) walks the player there.
         Input.Tap(960, 727);
-        Engine.Run(2.5f);
+        Engine.Run(0.5f);
+        // A tap right of the ground (x = 9), where the ray meets no collider, doesn't turn the walk.
+        Input.Tap(1800, 540);
+        Engine.Run(2f);
         Assert.True(Vector3.Distance(GameObject.Find(NT + "Player").transform.position, new Vector3(0, 0, 2)) < 0.1f);
         Touch(NT + "Player", NT + "news(Clone)");
         Touch(NT + "Player", NT + "glass");
