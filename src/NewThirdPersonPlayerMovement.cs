@@ -51,11 +51,12 @@ public class NewThirdPersonPlayerMovement : MonoBehaviour
     void FixedUpdate()
     {
         // Movement runs in FixedUpdate but scales by Time.deltaTime, which Unity returns as the
-        // fixed step here, so speed is SpeedMovement units per second.
+        // fixed step here, so speed is SpeedMovement units per second. It heads for the walk's
+        // target, which a later tap on empty space leaves as it is.
         if (currentState == FenlevelStates.Walking)
         {
-            transform.LookAt(hitAux);
-            Vector3 dir = (hitAux - transform.position).normalized;
+            transform.LookAt(targetPosition);
+            Vector3 dir = (targetPosition - transform.position).normalized;
             transform.position += dir * SpeedMovement * Time.deltaTime;
         }
     }
@@ -80,8 +81,8 @@ public class NewThirdPersonPlayerMovement : MonoBehaviour
             // animation.
             if (hitAux != targetPosition)
             {
-                // When the ray hits nothing, hit keeps its last value, so the collider check stops
-                // a tap on empty space from starting a walk.
+                // When the ray hits nothing, hit is empty, so the collider check stops a tap on
+                // empty space from starting a walk.
                 if (hit.collider)
                 {
                     targetPosition = hitAux;
