@@ -72,7 +72,7 @@ public class Platform3DPlayerController : MonoBehaviour {
             fsm.Add(PlayerStates.Idle, Idle);
             fsm.Add(PlayerStates.Stoped, Stoped);
         }
-        // The aspect shown before (running, won) goes, the idle one shows, and so does no slow.
+        // The aspect shown before (running, won) and the slow overlay go; the idle aspect shows.
         if (currentAspect) currentAspect.SetActive(false);
         currentAspect = IdleAspect;
         currentAspect.SetActive(true);
