@@ -28,9 +28,8 @@ namespace SolsaVo
             // works as a percentage: prob 30 passes for 0..29.
             float x = UnityEngine.Random.Range(0, 100);
 
-            // Wraps after the increment, so the index only cycles through the first nine seeds, 0
-            // to 8.
-            randomIndex %= randomSeeds.Length - 1;
+            // Wraps after the increment, so the index cycles through all ten seeds, 0 to 9.
+            randomIndex %= randomSeeds.Length;
             return x < prob;
         }
         /// <summary>
@@ -42,7 +41,7 @@ namespace SolsaVo
             UnityEngine.Random.InitState(randomSeeds[randomIndex++] + (int) Time.time);
             int x = UnityEngine.Random.Range(min, max);
 
-            randomIndex %= randomSeeds.Length - 1;
+            randomIndex %= randomSeeds.Length;
             return x;
         }
         /// <summary>
@@ -54,7 +53,7 @@ namespace SolsaVo
             UnityEngine.Random.InitState(randomSeeds[randomIndex++] + (int) Time.time);
             float x = UnityEngine.Random.Range(min, max);
 
-            randomIndex %= randomSeeds.Length - 1;
+            randomIndex %= randomSeeds.Length;
             return x;
         }
         
