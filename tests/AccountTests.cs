@@ -96,7 +96,7 @@ public class AccountTests : MenuTest
     }
 
     [Fact]
-    public void ResetPasswordRefusesABadEmailHereAndAnUnknownOneAtTheServer()
+    public void ResetPasswordRefusesABadEmailHereAndAnUnknownOneAtTheServerAndTellsOfNoAnswer()
     {
         PassGate();
         Click("UIE - LoginFlow/content/UIB - forgot password");
@@ -109,29 +109,19 @@ public class AccountTests : MenuTest
         Click("UIE - ResetPassword/content/UIB - ok");
         Engine.Run(3f);
         Assert.Equal("There is no account with this email.", error.GetComponent<Text>().text);
+        // A later request that gets no answer shows the timeout, though an error was shown before.
+        var lostPassword = backEnd.functions["AuthLostPasswordSchool"];
+        backEnd.functions["AuthLostPasswordSchool"] = request => throw new System.InvalidOperationException("mail service down");
+        Click("UIE - ResetPassword/content/UIB - ok");
+        Engine.Run(3f);
+        Assert.Equal("Cannot reach the server. Please try again.", error.GetComponent<Text>().text);
+        Assert.True(field.interactable);
+        backEnd.functions["AuthLostPasswordSchool"] = lostPassword;
         AuthManager.SingUp(new SignUpPUSHData { email = "ben@example.org", password = "pw" }, r => { });
         Engine.Run(0.5f);
         Click("UIE - ResetPassword/content/UIB - ok");
         Engine.Run(3f);
         Assert.NotNull(Find("UIE - ResetPasswordInfo"));
-    }
-
-    [Fact]
-    public void AResetPasswordLeftUnansweredAfterAnEarlierErrorShowsTheTimeout()
-    {
-        PassGate();
-        Click("UIE - LoginFlow/content/UIB - forgot password");
-        var field = Find("UIE - ResetPassword/content/EmailFieldResetPassword").GetComponent<InputField>();
-        var error = Find("UIE - ResetPassword").transform.Find("content/ErrorResetPassword");
-        field.text = "ben";
-        Click("UIE - ResetPassword/content/UIB - ok");
-        Assert.Equal("The email is not valid.", error.GetComponent<Text>().text);
-        backEnd.functions["AuthLostPasswordSchool"] = request => throw new System.InvalidOperationException("mail service down");
-        field.text = "ben@example.org";
-        Click("UIE - ResetPassword/content/UIB - ok");
-        Engine.Run(3f);
-        Assert.Equal("Cannot reach the server. Please try again.", error.GetComponent<Text>().text);
-        Assert.True(field.interactable);
     }
 
     [Fact]
